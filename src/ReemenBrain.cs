@@ -1,0 +1,424 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class ReemenBrain : MonoBehaviour
+{
+    public float WalkSpeed;
+
+    public float RunSpeed;
+
+    private float lastSpeed;
+
+    public float RotSpeed;
+
+    public float HitPoints;
+
+    public float noticeDistance;
+
+    public float[] noticeDistanceRandom;
+
+    public bool useRandomNoticeDist;
+
+    public Transform Rag;
+
+    private float currentSpeed;
+
+    private float currentSpeedTme;
+
+    private CharacterController CC;
+
+    private Vector3 rotAngle;
+
+    private bool Walking;
+
+    private bool Standing;
+
+    private bool Running;
+
+    private bool Avoiding;
+
+    private bool avoidRight;
+
+    public float avoidDist;
+
+    public float raySpread;
+
+    public float rayHeight;
+
+    private float standingTme;
+
+    private float walkingTme;
+
+    private float rotatingTme;
+
+    public float[] standingMinMax;
+
+    public float[] walkingMinMax;
+
+    public float[] runningMinMax;
+
+    public float[] rotatingMinMax;
+
+    private UnityScript.Lang.Array hitArrows;
+
+    public string[] multiHit;
+
+    public float[] multiHitPerc;
+
+    public float DefaultMultiHitPerc;
+
+    public string headShot;
+
+    public Transform toxin;
+
+    private ReemenToxin toxScript;
+
+    private int layerMask;
+
+    private bool paused;
+
+    public string walkAnim;
+
+    public string standAnim;
+
+    public string runAnim;
+
+    public string[] Anims;
+
+    private string currentClip;
+
+    private bool Dead;
+
+    private Vector3 endVelocity;
+
+    private Transform Player;
+
+    public ReemenBrain()
+    {
+        WalkSpeed = 1;
+        RunSpeed = 3;
+        RotSpeed = 1;
+        HitPoints = 1f;
+        noticeDistance = 3f;
+        noticeDistanceRandom = new float[]{3f, 6f};
+        useRandomNoticeDist = true;
+        avoidRight = true;
+        avoidDist = 6;
+        raySpread = 0.65f;
+        rayHeight = 1.6f;
+        hitArrows = new UnityScript.Lang.Array();
+        DefaultMultiHitPerc = 0.5f;
+        layerMask = 14337;
+        walkAnim = "Walking";
+        standAnim = "Standing";
+        runAnim = "Running";
+        currentClip = "Default";
+        endVelocity = Vector3.zero;
+    }
+
+    public virtual void Start()
+    {
+        Player = (GameObject.Find("Player") as GameObject).transform;
+        CC = ((Component) this).GetComponent(typeof(CharacterController)) as CharacterController;
+        (((Component) this).animation as Animation).wrapMode = WrapMode.Once;
+        ((((Component) this).animation as Animation)[walkAnim] as AnimationState).wrapMode = WrapMode.Loop;
+        ((((Component) this).animation as Animation)[standAnim] as AnimationState).wrapMode = WrapMode.Loop;
+        ((((Component) this).animation as Animation)[runAnim] as AnimationState).wrapMode = WrapMode.Loop;
+        rotAngle = ((Component) this).transform.rotation.eulerAngles;
+        Walking = true;
+        (((Component) this).animation as Animation).Play(walkAnim);
+        standingTme = UnityEngine.Random.Range(standingMinMax[0], standingMinMax[1]);
+        walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
+        rotatingTme = UnityEngine.Random.Range(rotatingMinMax[0], rotatingMinMax[1]);
+        if (useRandomNoticeDist) noticeDistance = UnityEngine.Random.Range(noticeDistanceRandom[0], noticeDistanceRandom[1]);
+    }
+
+    public virtual void ArrowAdd(Transform[] newArrow)
+    {
+        hitArrows.Add(newArrow);
+    }
+
+    public virtual void ArrowVel(Vector3 newVel)
+    {
+        endVelocity = newVel;
+    }
+
+    public virtual void BeenHit(float damage)
+    {
+        // Every hit releases a new toxin cloud, even a killing one.
+        toxScript = ((UnityEngine.Object.Instantiate(toxin, ((Component) this).transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
+        toxScript.Player = Player;
+        // Uses the most recently added arrow pair, so ArrowAdd must arrive before BeenHit; Arrow
+        // sends ArrowAdd, ArrowVel, then BeenHit in that order. An empty list here throws.
+        object entry = hitArrows[hitArrows.length - 1];
+        if (!(entry is Transform[])) entry = (Transform[]) RuntimeServices.Coerce(entry, typeof(Transform[]));
+        // Each pair holds the stuck arrow at index 0 and the body part it hit at index 1.
+        Transform[] last = (Transform[]) entry;
+        bool hit = false;
+        int key = 0;
+        {
+            string[] names = multiHit;
+            // key counts entries before the first name that matches the hit part, so it ends as
+            // that name's index; with no match, hit stays false and key is unused.
+            for (int i = 0; i < names.Length; i++)
+            {
+                string n = names[i];
+                if ((last[1] as Transform).name == n) hit = true;
+                if (!hit) key++;
+            }
+        }
+        // Damage is scaled only for listed parts. Example: damage 1, multiHit {"Leg","Arm"},
+        // multiHitPerc {0.3}: an Arm hit has key 1, past the array, so 0.5 default gives 0.5
+        // damage.
+        if (hit)
+        {
+            if (multiHitPerc.Length > key)
+                damage *= multiHitPerc[key];
+            else
+                damage *= DefaultMultiHitPerc;
+        }
+        HitPoints -= damage;
+        // A head shot kills regardless of remaining HitPoints.
+        if ((last[1] as Transform).name == headShot) HitPoints = 0;
+        // The Dead check stops Die from running twice; a surviving creature switches to running
+        // for a random time from runningMinMax.
+        if (!(HitPoints > 0) && !Dead)
+            Die();
+        else
+        {
+            Running = true;
+            walkingTme = UnityEngine.Random.Range(runningMinMax[0], runningMinMax[1]);
+            lastSpeed = currentSpeed;
+            currentSpeedTme = 0;
+            (((Component) this).animation as Animation).CrossFade(runAnim, 0.7f);
+        }
+    }
+
+    /// <summary>
+    /// Swaps the creature for the Rag prefab, copying the pose and moving stuck arrows onto the
+    /// matching ragdoll parts.
+    /// </summary>
+    public virtual void Die()
+    {
+        // Unparents arrows first so they survive destroying this object; parts with no ragdoll
+        // match stay loose in the world.
+        foreach (Transform[] pair in hitArrows)
+        {
+            if (pair[0])
+            {
+                (pair[0] as Transform).parent = null;
+            }
+        }
+        Transform clone = UnityEngine.Object.Instantiate(Rag, ((Component) this).transform.position, ((Component) this).transform.rotation) as Transform;
+        Component[] Parts = clone.GetComponentsInChildren(typeof(Transform));
+        Component[] ENParts = ((Component) ((Component) this).transform).GetComponentsInChildren(typeof(Transform));
+        int n = 0;
+        // Matches bones by index, so Rag must have the same Transform hierarchy order and count as
+        // this creature; a shorter list here throws.
+        for (n = 0; n < Parts.Length; n++)
+        {
+            (Parts[n] as Component).transform.position = (ENParts[n] as Component).transform.position;
+            (Parts[n] as Component).transform.localRotation = (ENParts[n] as Component).transform.localRotation;
+            foreach (Transform[] pair in hitArrows)
+            {
+                if ((pair[1] as Component).transform.name == (Parts[n] as Component).transform.name && (pair[0] as Component))
+                {
+                    pair[0].parent = (Parts[n] as Component).transform;
+                    // Only the last arrow's part gets the arrow's velocity as an impulse, so the
+                    // killing shot pushes the ragdoll.
+                    if ((Parts[n] as Component).rigidbody && RuntimeServices.EqualityOperator(pair, hitArrows[hitArrows.length - 1]))
+                    {
+                        (Parts[n] as Component).rigidbody.AddForceAtPosition(endVelocity, (pair[0] as Component).transform.position, ForceMode.Impulse);
+                    }
+                }
+            }
+        }
+        Dead = true;
+        UnityEngine.Object.Destroy(((Component) this).gameObject);
+    }
+
+    private void walking()
+    {
+        Vector3 fwdVect = ((Component) this).transform.TransformDirection(Vector3.forward);
+        CC.SimpleMove(fwdVect * currentSpeed);
+    }
+
+    private void rotating()
+    {
+        ((Component) this).transform.rotation = Quaternion.Slerp(((Component) this).transform.rotation, Quaternion.Euler(rotAngle), Time.deltaTime * RotSpeed);
+    }
+
+    /// <summary>
+    /// Turns in place toward the chosen side at 35 degrees per second, or 70 while running.
+    /// </summary>
+    private void avoiding()
+    {
+        float n = 35f;
+        if (Running) n = 70f;
+        if (avoidRight)
+            ((Component) this).transform.rotation = Quaternion.Euler(((Component) this).transform.rotation.eulerAngles + new Vector3(0, Time.deltaTime * n, 0));
+        else
+            ((Component) this).transform.rotation = Quaternion.Euler(((Component) this).transform.rotation.eulerAngles - new Vector3(0, Time.deltaTime * n, 0));
+    }
+
+    /// <summary>
+    /// Walking covers both walking and running; Running is a flag on top of it. Standing is the
+    /// alternative idle state.
+    /// </summary>
+    public virtual void FixedUpdate()
+    {
+        ReemenBrain self = this;
+        if (Walking && !paused)
+        {
+            if (Avoiding)
+                self.avoiding();
+            else
+            {
+                self.rotating();
+                rotatingTme -= Time.deltaTime;
+                if (!(rotatingTme > 0))
+                {
+                    rotatingTme = UnityEngine.Random.Range(rotatingMinMax[0], rotatingMinMax[1]);
+                    // Picks a new heading up to 180 degrees either way from the current one and
+                    // slerps toward it.
+                    rotAngle = ((Component) this).transform.rotation.eulerAngles + new Vector3(0, UnityEngine.Random.Range(-180f, 180f), 0);
+                }
+            }
+            float dec;
+            if (Running)
+            {
+                // Speeds up from lastSpeed to RunSpeed over half a second, since currentSpeedTme
+                // grows at twice the frame time.
+                currentSpeed = Mathf.Lerp(lastSpeed, RunSpeed, currentSpeedTme);
+                currentSpeedTme += Time.deltaTime * 2f;
+                // While running, the creature won't calm down until the player is over four times
+                // noticeDistance away.
+                dec = noticeDistance * 4;
+            }
+            else if (!(Vector3.Distance(Player.position, ((Component) this).transform.position) > noticeDistance))
+            {
+                Running = true;
+                walkingTme = UnityEngine.Random.Range(runningMinMax[0], runningMinMax[1]);
+                lastSpeed = currentSpeed;
+                (((Component) this).animation as Animation).CrossFade(runAnim, 0.7f);
+                currentSpeedTme = 0;
+                currentSpeed = Mathf.Lerp(lastSpeed, RunSpeed, currentSpeedTme);
+                dec = noticeDistance * 4;
+                toxScript = ((UnityEngine.Object.Instantiate(toxin, ((Component) this).transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
+                toxScript.Player = Player;
+            }
+            else
+            {
+                dec = noticeDistance;
+                // Eases back toward WalkSpeed after running or standing, taking one second.
+                currentSpeed = Mathf.Lerp(lastSpeed, WalkSpeed, currentSpeedTme);
+                currentSpeedTme += Time.deltaTime;
+            }
+            self.walking();
+            walkingTme -= Time.deltaTime;
+            // Ends the current phase only once its timer is up and the player is beyond dec; a run
+            // drops to a walk, a walk drops to standing.
+            if (!(walkingTme > 0) && !(Vector3.Distance(Player.position, ((Component) this).transform.position) < dec))
+            {
+                if (Running)
+                {
+                    walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
+                    (((Component) this).animation as Animation).CrossFade(walkAnim, 0.7f);
+                }
+                else
+                {
+                    Walking = false;
+                    Standing = true;
+                    (((Component) this).animation as Animation).CrossFade(standAnim, 0.7f);
+                    standingTme = UnityEngine.Random.Range(standingMinMax[0], standingMinMax[1]);
+                }
+                Running = false;
+                lastSpeed = currentSpeed;
+                currentSpeedTme = 0;
+            }
+            else if (!(Vector3.Distance(Player.position, ((Component) this).transform.position) > noticeDistance))
+                walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
+        }
+        else if (Standing && !paused)
+        {
+            // Keeps sliding to a stop, decelerating over one second, before idling.
+            if (!(currentSpeed <= 0))
+            {
+                currentSpeed = Mathf.Lerp(lastSpeed, 0, currentSpeedTme);
+                currentSpeedTme += Time.deltaTime;
+                self.walking();
+            }
+            // Running can still be true when set by BeenHit while standing, so a hit also makes it
+            // flee.
+            if (Vector3.Distance(Player.position, ((Component) this).transform.position) <= noticeDistance || Running)
+            {
+                Walking = true;
+                lastSpeed = 0;
+                Running = true;
+                walkingTme = UnityEngine.Random.Range(runningMinMax[0], runningMinMax[1]);
+                currentSpeedTme = 0;
+                (((Component) this).animation as Animation).CrossFade(runAnim, 0.7f);
+                toxScript = ((UnityEngine.Object.Instantiate(toxin, ((Component) this).transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
+                toxScript.Player = Player;
+            }
+            standingTme -= Time.deltaTime;
+            // Waits for the current idle clip to finish before walking again.
+            if (!(standingTme > 0) && !(((Component) this).animation as Animation).IsPlaying(currentClip) && !Walking)
+            {
+                standingTme = 0;
+                (((Component) this).animation as Animation).Play(standAnim);
+                (((Component) this).animation as Animation).CrossFade(walkAnim, 1f);
+                Walking = true;
+                lastSpeed = 0;
+                Standing = false;
+                walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
+                currentSpeedTme = 0;
+            }
+            if (!Walking && !(((Component) this).animation as Animation).IsPlaying(currentClip) && !(currentSpeed > 0))
+            {
+                // Random.Range with int bounds excludes the upper end, so any Anims entry can be
+                // picked; an empty Anims throws.
+                currentClip = Anims[UnityEngine.Random.Range(0, Anims.Length)];
+                (((Component) this).animation as Animation).Play(currentClip);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Casts three forward rays from left, middle and right at rayHeight; layerMask picks which
+    /// layers block.
+    /// </summary>
+    public virtual void Update()
+    {
+        if (!Avoiding && Walking)
+        {
+            if (Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist, layerMask) || Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(-raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist, layerMask) || Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist, layerMask))
+            {
+                // Turns away from a side wall within 4 units, otherwise picks a side at random.
+                if (Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.right), 4f, layerMask))
+                    avoidRight = false;
+                else if (Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(-Vector3.right), 4f, layerMask))
+                    avoidRight = true;
+                else if (!(UnityEngine.Random.value <= 0.5f))
+                    avoidRight = true;
+                else
+                    avoidRight = false;
+                Avoiding = true;
+            }
+        }
+        else if (Avoiding && Walking && !Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask) && !Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(-raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask) && !Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask))
+        {
+            Avoiding = false;
+            // Takes the current facing as the target so rotating does not swing back toward the
+            // obstacle.
+            rotAngle = ((Component) this).transform.rotation.eulerAngles;
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class VolSet : MonoBehaviour
+{
+    public bool Fade;
+
+    private GameOptions Opts;
+
+    private float StrtTme;
+
+    private float EndTme;
+
+    public VolSet()
+    {
+    }
+
+    public virtual void Start()
+    {
+        // Needs an object tagged GameController with GameOptions, otherwise this throws.
+        Opts = ((Component) GameObject.FindWithTag("GameController").GetComponent(typeof(GameOptions))) as GameOptions;
+        SetVolume();
+        StrtTme = Time.time;
+    }
+
+    public virtual void SetVolume()
+    {
+        ((Component) this).audio.volume = Opts.Vol;
+    }
+
+    public virtual void Update()
+    {
+        if (Fade)
+        {
+            ((Component) this).audio.volume = Mathf.Lerp(0, Opts.Vol, Time.time - StrtTme);
+            if (!(EndTme <= 0))
+            ((Component) this).audio.volume = Mathf.Lerp(Opts.Vol, 0, Time.time - EndTme);
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}
