@@ -1376,8 +1376,30 @@ public class MenuScript : MonoBehaviour
 		GUILayout.EndArea();
 	}
 
+	/// <summary>
+	/// Escape is the menu key: on release it closes an open container first (take screen, then
+	/// container), else opens the pause menu on the TOC, else closes the menu.
+	/// </summary>
 	public virtual void Update()
 	{
+		if (Input.GetKeyUp(KeyCode.Escape))
+		{
+			if (this.hud.Equip.OpenContainer)
+			{
+				this.hud.ExitContainer();
+			}
+			else if (!this.hud.MenuScreenActive)
+			{
+				this.hud.MenuScreenActive = true;
+				this.hud.MenuScreenStime = Time.time;
+				this.transform.BroadcastMessage("PauseIt", SendMessageOptions.DontRequireReceiver);
+				this.ActivateMenu("TOC");
+			}
+			else
+			{
+				this.Deactivate();
+			}
+		}
 	}
 
 	public virtual void Main()
