@@ -772,6 +772,22 @@ public class HUD : MonoBehaviour {
 					iTme = 0;
 			}
 			
+			// Eat uses one Food and fills the hunger bar; Antidote uses one Antidote, ends the
+			// poisoning and makes the player immune.
+			if (Input.GetKeyUp(menuScript.keyCodes[Opts.PlayerKeys[7]]) && Equip.Items[5] > 0){
+				Equip.Items[5]--;
+				HungerLevel = 100.0f;
+				Equip.CurrentLoad = Equip.LoadCalc();
+			}
+			if (Input.GetKeyUp(menuScript.keyCodes[Opts.PlayerKeys[8]]) && Equip.Items[6] > 0){
+				Equip.Items[6]--;
+				poisoned = 1.0f;
+				poisonTme = 0;
+				Immune = true;
+				ImmuneTme = 0;
+				Equip.CurrentLoad = Equip.LoadCalc();
+			}
+			
 			// Hunger drains at HungerRate per second, multiplied by the poison factor. At the
 			// default 0.16, a full bar of 100 lasts about 625 s unpoisoned, or about 78 s while
 			// poisoned is 8.
