@@ -29,6 +29,11 @@ public class VolSet : MonoBehaviour
         ((Component) this).audio.volume = Opts.Vol;
     }
 
+    public virtual void FadeOut()
+    {
+        EndTme = Time.time;
+    }
+
     public virtual void Update()
     {
         if (Fade)
