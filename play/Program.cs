@@ -30,7 +30,7 @@ public class Host
     {
         var host = new Host(AppContext.BaseDirectory);
         Console.WriteLine(Usage);
-        Console.WriteLine(host.Report(""));
+        Console.WriteLine(host.Do("wait 0.02"));
         string line;
         while (!host.Done && (line = Console.ReadLine()) != null)
             Console.WriteLine(host.Do(line));
