@@ -8,12 +8,15 @@ public class AnimalTests
     static Transform Part(Transform animal, string name) =>
         animal.GetComponentsInChildren(typeof(Transform)).Select(c => c.transform).Single(t => t.name == name);
 
+    public static TheoryData<string, System.Type> Brains => new TheoryData<string, System.Type>
+    {
+        { "Eup", typeof(EupBrain) }, { "Gooba", typeof(GoobaBrain) }, { "Reemen", typeof(ReemenBrain) }
+    };
+
     static int Clouds() => StandIn.Roots.Count(r => r.name == "Toxin(Clone)");
 
     [Theory]
-    [InlineData("Eup", typeof(EupBrain))]
-    [InlineData("Gooba", typeof(GoobaBrain))]
-    [InlineData("Reemen", typeof(ReemenBrain))]
+    [MemberData(nameof(Brains))]
     public void ArrowInTheHeadTurnsTheAnimalIntoItsRag(string name, System.Type brainType)
     {
         using var g = Game.InLevel();
@@ -42,9 +45,7 @@ public class AnimalTests
     }
 
     [Theory]
-    [InlineData("Eup", typeof(EupBrain))]
-    [InlineData("Gooba", typeof(GoobaBrain))]
-    [InlineData("Reemen", typeof(ReemenBrain))]
+    [MemberData(nameof(Brains))]
     public void HitsCostDamageScaledByPartAndMakeTheAnimalRun(string name, System.Type brainType)
     {
         using var g = Game.InLevel();
@@ -78,9 +79,7 @@ public class AnimalTests
     }
 
     [Theory]
-    [InlineData("Eup", typeof(EupBrain))]
-    [InlineData("Gooba", typeof(GoobaBrain))]
-    [InlineData("Reemen", typeof(ReemenBrain))]
+    [MemberData(nameof(Brains))]
     public void AnimalTurnsAwayFromObstaclesWalksStandsAndIdles(string name, System.Type brainType)
     {
         using var g = Game.InLevel();

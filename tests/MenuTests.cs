@@ -111,5 +111,12 @@ public class MenuTests
         g.Do("wait 0.4");
         Assert.Equal(1024, Screen.width);
         Assert.Equal(1, o.cRes);
+
+        g.Do("click 1280x720", "click Save", "wait 1.3", "click Yes");
+        Assert.Equal((1280, 2), (Screen.width, o.cRes));
+        g.Do("wait 0.6", "click Options", "click Display", "click 800x600", "click Save", "wait 1.3", "click No");
+        Assert.Equal((1280, 2), (Screen.width, o.cRes));
+        g.Do("click 1280x720", "click 8xAA", "click Save");
+        Assert.Equal((8, 3), (QualitySettings.antiAliasing, o.AA));
     }
 }
