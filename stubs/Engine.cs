@@ -53,7 +53,7 @@ namespace UnityEngine
             foreach (GameObject root in Roots.Where(r => !r.kept)) DestroyNow(root);
             Application.loadedLevel = level;
             SceneBuilder(level);
-            AwakeAll(live.SelectMany(Behaviours));
+            AwakeAll(AllBehaviours());
         }
 
         /// <summary>Takes the object and all below it out of the world, so it runs only as the
@@ -73,22 +73,20 @@ namespace UnityEngine
         public static void Click(string text) => clicks.Add(text);
         /// <summary>The next frame's slider number N (counted from 0 in drawing order) moves to value.</summary>
         public static void Slide(int number, float value) => slides[number] = value;
-        /// <summary>True while a queued click has not been taken by a frame.</summary>
-        public static bool ClickPending => clicks.Count > 0;
 
         /// <summary>The editor's part: OnDrawGizmos on every live behaviour.</summary>
         public static void DrawGizmos()
         {
-            foreach (MonoBehaviour b in live.SelectMany(Behaviours).ToList()) Call(b, "OnDrawGizmos");
+            foreach (MonoBehaviour b in AllBehaviours()) Call(b, "OnDrawGizmos");
         }
 
         /// <summary>One frame of FrameLength seconds.</summary>
         public static void Frame()
         {
-            AwakeAll(live.SelectMany(Behaviours));
+            AwakeAll(AllBehaviours());
             Time.deltaTime = FrameLength;
             Time.time += FrameLength;
-            List<MonoBehaviour> all = live.SelectMany(Behaviours).ToList();
+            List<MonoBehaviour> all = AllBehaviours();
             foreach (MonoBehaviour b in all.Where(b => !b.started))
             {
                 b.started = true;
@@ -120,13 +118,11 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<MonoBehaviour> Behaviours(GameObject go) => go.transform.Tree()
-            .Where(t => !t.gameObject.destroyed && !t.gameObject.prefab)
-            .SelectMany(t => t.gameObject.components.OfType<MonoBehaviour>());
+        static List<MonoBehaviour> AllBehaviours() => live.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         internal static void AwakeAll(IEnumerable<MonoBehaviour> behaviours)
         {
-            foreach (MonoBehaviour b in behaviours.Distinct().Where(b => !b.awoken).ToList())
+            foreach (MonoBehaviour b in behaviours.Where(b => !b.awoken).ToList())
             {
                 b.awoken = true;
                 Call(b, "Awake");

@@ -25,8 +25,8 @@ namespace UnityEngine
         public Vector3 normalized => Normalize(this);
         public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        internal static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -42,7 +42,7 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        public static Quaternion AngleAxis(float degrees, Vector3 axis)
+        internal static Quaternion AngleAxis(float degrees, Vector3 axis)
         {
             Vector3 n = axis.normalized;
             double h = degrees * Math.PI / 360;
@@ -82,7 +82,7 @@ namespace UnityEngine
             return (float)(d < 0 ? d + 360 : d);
         }
 
-        public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+        internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -114,7 +114,7 @@ namespace UnityEngine
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        internal static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
             Vector3 f = from.normalized, t = to.normalized;
             Vector3 axis = Vector3.Cross(f, t);
@@ -128,7 +128,7 @@ namespace UnityEngine
             return AngleAxis((float)(Math.Atan2(axis.magnitude, dot) * 180 / Math.PI), axis);
         }
 
-        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+        internal static Quaternion LookRotation(Vector3 forward, Vector3 up)
         {
             Vector3 f = forward.normalized;
             Vector3 r = Vector3.Cross(up, f);
@@ -179,7 +179,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Clamp01(float t) => t < 0 ? 0 : t > 1 ? 1 : t;
+        internal static float Clamp01(float t) => t < 0 ? 0 : t > 1 ? 1 : t;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float SmoothStep(float from, float to, float t)
         {

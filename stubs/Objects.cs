@@ -41,7 +41,7 @@ namespace UnityEngine
             copy.transform.rotation = rotation;
             foreach (Object o in map.Values)
                 if (o is Component && !(o is Transform)) Remap(o, map);
-            StandIn.AwakeAll(StandIn.Behaviours(copy));
+            StandIn.AwakeAll(copy.transform.Tree().SelectMany(t => t.gameObject.components.OfType<MonoBehaviour>()));
             return map[original];
         }
 

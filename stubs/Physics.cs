@@ -105,7 +105,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        internal static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) =>
             Raycast(origin, direction, out RaycastHit _, distance, layerMask);
