@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public class Collider : Component
     {
@@ -77,12 +77,8 @@ namespace UnityEngine
         public Vector3 position => transform.position;
 
         /// <summary>Changes the velocity only; the turn that a force off the centre gives is left out.</summary>
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
-        {
-            if (mode == ForceMode.Impulse) velocity += force / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += force;
-            else velocity += force / (mode == ForceMode.Force ? mass : 1) * Time.deltaTime;
-        }
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) =>
+            velocity += mode == ForceMode.Impulse ? force / mass : force / mass * Time.deltaTime;
     }
 
     public struct RaycastHit

@@ -47,6 +47,7 @@ public sealed class Game : IDisposable
     public HUD Hud => Get<HUD>("Player");
     public PlayerEquipment Equip => Get<PlayerEquipment>("Controller");
     public Transform Player => GameObject.Find("Player").transform;
+    public object NewestMessage => ((UnityScript.Lang.Array)Equip.EquipMessages[0])[0];
 
     public void Dispose()
     {

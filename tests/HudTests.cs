@@ -45,12 +45,12 @@ public class HudTests
         Assert.NotNull(Game.Drawn("Amount: 4"));
         g.Do("click All");
         Assert.Equal((4, 0, 4), (e.Items[1], cache.Amounts[1], e.CurrentLoad));
-        Assert.Equal("+4 Bone", e.EquipMessages[0] is UnityScript.Lang.Array m ? m[0] : null);
+        Assert.Equal("+4 Bone", g.NewestMessage);
         g.Do("wait 0.02");
         Assert.NotNull(Game.Drawn("Amount: 6"));
         e.Capacity = 8;
         g.Do("click All");
-        Assert.Equal("Not enough capacity", ((UnityScript.Lang.Array)e.EquipMessages[0])[0]);
+        Assert.Equal("Not enough capacity", g.NewestMessage);
         Assert.Equal(0, e.Items[4]);
 
         g.Do("click Acquire", "slide 0 9", "wait 0.02");
@@ -60,7 +60,7 @@ public class HudTests
         Assert.True(e.OpenContainer);
         g.Do("click Acquire");
         Assert.Equal((4, 2, 8), (e.Items[4], cache.Amounts[2], e.CurrentLoad));
-        Assert.Equal("+4 Rock", ((UnityScript.Lang.Array)e.EquipMessages[0])[0]);
+        Assert.Equal("+4 Rock", g.NewestMessage);
         g.Do("wait 0.3", "click Acquire", "click Cancel");
         Assert.False((bool)Game.Field(g.Hud, "TakeScreenActive"));
         g.Do("wait 0.3", "click Exit");
@@ -109,9 +109,9 @@ public class HudTests
         g.Do("wait 0.02");
         pickup.Activated(e);
         Assert.Equal((10, 10, 3), (e.Ammo[0], e.Ammo[1], pickup.Amount));
-        Assert.Equal("+2 arrow", ((UnityScript.Lang.Array)e.EquipMessages[0])[0]);
+        Assert.Equal("+2 arrow", g.NewestMessage);
         pickup.Activated(e);
-        Assert.Equal("Quiver is full", ((UnityScript.Lang.Array)e.EquipMessages[0])[0]);
+        Assert.Equal("Quiver is full", g.NewestMessage);
         e.Ammo = new[] { 0, 0, 0 };
         pickup.Activated(e);
         Assert.Equal(3, e.Ammo[1]);
