@@ -24,8 +24,7 @@ public class AnimalTests
         dynamic brain = animal.GetComponent(brainType);
         brain.WalkSpeed = brain.RunSpeed = brain.RotSpeed = 0f;
         Transform tail = Part(animal, "Tail");
-        var earlier = (Transform)Object.Instantiate(Game.Get<Arm>("Player").ArrowsP[0].GetComponent<Arrow>().ArrowP, tail.position, Quaternion.identity);
-        earlier.parent = tail;
+        Transform earlier = Game.StuckArrow(0, tail);
         animal.SendMessage("ArrowAdd", new[] { earlier, tail });
         StandIn.Press(KeyCode.Mouse0);
         g.Do("wait 1");
@@ -51,15 +50,13 @@ public class AnimalTests
         using var g = Game.InLevel();
         Transform animal = GameObject.Find(name).transform;
         dynamic brain = animal.GetComponent(brainType);
-        Transform prefab = Game.Get<Arm>("Player").ArrowsP[0].GetComponent<Arrow>().ArrowP;
         float hitPoints = brain.HitPoints;
         float[] damage = { 0.25f, 0.5f, 1, 0 };
         string[] parts = { "Leg", "Body", "Tail", "Head" };
         for (int i = 0; i < 4; i++)
         {
             Transform part = Part(animal, parts[i]);
-            var arrow = (Transform)Object.Instantiate(prefab, part.position, Quaternion.identity);
-            arrow.parent = part;
+            Transform arrow = Game.StuckArrow(0, part);
             part.SendMessageUpwards("ArrowAdd", new[] { arrow, part });
             part.SendMessageUpwards("BeenHit", 1f);
             hitPoints -= damage[i];

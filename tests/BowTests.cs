@@ -106,8 +106,7 @@ public class BowTests
     {
         using var g = Game.InLevel();
         ArrowTrack track = Game.Get<ArrowTrack>("Player");
-        Transform prefab = Game.Get<Arm>("Player").ArrowsP[0].GetComponent<Arrow>().ArrowP;
-        Transform[] a = Enumerable.Range(0, 6).Select(i => (Transform)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity)).ToArray();
+        Transform[] a = Enumerable.Range(0, 6).Select(i => Game.StuckArrow()).ToArray();
         Transform[] Alive() => (Transform[])Game.Field(track, "ArrowsAlive");
         track.ResetMaxOnScreen(2);
         for (int i = 0; i < 3; i++) g.Player.SendMessage("NewArrow", a[i]);

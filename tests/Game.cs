@@ -47,6 +47,15 @@ public sealed class Game : IDisposable
     public HUD Hud => Get<HUD>("Player");
     public PlayerEquipment Equip => Get<PlayerEquipment>("Controller");
     public Transform Player => GameObject.Find("Player").transform;
+    /// <summary>A stuck arrow as a hit leaves it, of the given ammo type, on parent if one is given.</summary>
+    public static Transform StuckArrow(int type = 0, Transform parent = null)
+    {
+        Transform prefab = Get<Arm>("Player").ArrowsP[type].GetComponent<Arrow>().ArrowP;
+        var arrow = (Transform)UnityEngine.Object.Instantiate(prefab, parent ? parent.position : Vector3.zero, Quaternion.identity);
+        arrow.parent = parent;
+        return arrow;
+    }
+
     public object NewestMessage => ((UnityScript.Lang.Array)Equip.EquipMessages[0])[0];
 
     public void Dispose()

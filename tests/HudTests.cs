@@ -99,9 +99,8 @@ public class HudTests
         var body = new GameObject("Body");
         Rigidbody rb = body.AddComponent<Rigidbody>();
         rb.useGravity = false;
-        Transform prefab = Game.Get<Arm>("Player").ArrowsP[1].GetComponent<Arrow>().ArrowP;
-        var stuck = (Transform)Object.Instantiate(prefab, new Vector3(0, 0, 1), Quaternion.identity);
-        stuck.parent = body.transform;
+        Transform stuck = Game.StuckArrow(1, body.transform);
+        stuck.position = new Vector3(0, 0, 1);
         ArrowPickup pickup = stuck.GetComponent<ArrowPickup>();
         pickup.Amount = 5;
         e.Ammo = new[] { 10, 8, 0 };
@@ -119,7 +118,7 @@ public class HudTests
         g.Do("wait 0.02");
         Assert.False(pickup);
 
-        var other = (Transform)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        Transform other = Game.StuckArrow();
         other.SendMessage("EndArrow");
         g.Do("wait 0.02");
         Assert.False(other);
