@@ -109,7 +109,7 @@ namespace UnityEngine
             foreach (AudioSource a in live.SelectMany(g => g.components).OfType<AudioSource>()) a.Advance(FrameLength);
             Input.down.Clear();
             Input.up.Clear();
-            foreach (Object o in destroyQueue.ToList()) DestroyNow(o);
+            foreach (Object o in destroyQueue) DestroyNow(o);
             destroyQueue.Clear();
             if (pendingLevel is int level)
             {

@@ -112,7 +112,7 @@ namespace UnityEngine
             hit = default;
             Vector3 dir = direction.normalized;
             float best = float.MaxValue;
-            foreach (Collider c in StandIn.live.Where(g => (layerMask & (1 << g.layer)) != 0).SelectMany(g => g.components.OfType<Collider>()).ToList())
+            foreach (Collider c in StandIn.live.Where(g => (layerMask & (1 << g.layer)) != 0).SelectMany(g => g.components.OfType<Collider>()))
             {
                 float t = c.Cast(origin, dir);
                 if (t >= 0 && t <= distance && t < best)
@@ -126,7 +126,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody r in StandIn.live.SelectMany(g => g.components).OfType<Rigidbody>().ToList())
+            foreach (Rigidbody r in StandIn.live.SelectMany(g => g.components).OfType<Rigidbody>())
             {
                 if (r.useGravity) r.velocity += gravity * dt;
                 r.transform.position += r.velocity * dt;
