@@ -1355,6 +1355,7 @@ public class MenuScript : MonoBehaviour
 			if (GUILayout.Button("Discard", this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]))
 			{
 				this.hud.Equip.Items[(int)this.InvDropItem] = this.hud.Equip.Items[(int)this.InvDropItem] - this.InvDropAmount;
+				this.hud.Equip.CurrentLoad = this.hud.Equip.LoadCalc();
 				this.InvDropActive = false;
 				this.InvDropItem = 0;
 				this.InvDropAmount = 0;

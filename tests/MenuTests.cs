@@ -75,6 +75,8 @@ public class MenuTests
         Assert.NotNull(Game.Drawn("4"));
         g.Do("click Cancel", "click Rock", "slide 0 3", "click Discard");
         Assert.Equal(1, e.Items[4]);
+        g.Do("wait 0.02");
+        Assert.NotNull(Game.Drawn("Satchel  5/30"));
         g.Do("click Menu", "wait 0.6");
         Assert.Equal("Button", Game.Drawn("Options").Kind);
     }
