@@ -207,10 +207,12 @@ public static class Scenes
 
     static GUISkin Skin(string name, int customStyles)
     {
-        var skin = new GUISkin { name = name, customStyles = Enumerable.Range(0, customStyles).Select(i => new GUIStyle()).ToArray() };
-        foreach (GUIStyle style in skin.customStyles.Concat(new[] { skin.box, skin.button, skin.toggle, skin.label, skin.window }))
-            foreach (GUIStyleState state in new[] { style.normal, style.hover, style.active, style.focused })
-                state.background = Blank(name + " background", 1, 1);
+        var skin = new GUISkin { name = name, customStyles = Enumerable.Range(0, customStyles).Select(i => new GUIStyle { name = name + " " + i }).ToArray() };
+        var styles = skin.customStyles.Select(style => (style, style.name)).Concat(new[] { (skin.box, name + " box"),
+            (skin.button, name + " button"), (skin.toggle, name + " toggle"), (skin.label, name + " label"), (skin.window, name + " window") });
+        foreach ((GUIStyle style, string styleName) in styles)
+            foreach ((GUIStyleState state, string stateName) in new[] { (style.normal, "normal"), (style.hover, "hover"), (style.active, "active"), (style.focused, "focused") })
+                state.background = Blank(styleName + " " + stateName, 1, 1);
         return skin;
     }
 }

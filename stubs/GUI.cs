@@ -1,6 +1,6 @@
 // Stand-in for the game engine (UnityEngine), which can't be had here: the immediate-mode GUI.
-// Nothing is laid out or rendered; each call records what it draws this frame (kind, text, alpha,
-// a texture's rect), and buttons and sliders return what the host queued through StandIn.
+// Nothing is laid out or rendered; each call records what it draws this frame (kind, text, style,
+// alpha, a texture's rect), and buttons and sliders return what the host queued through StandIn.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -21,7 +21,7 @@ namespace UnityEngine
         public GUIStyle Style;
 
         public override string ToString() => Kind + (Slider >= 0 ? " " + Slider : "") + ": " + Text
-            + (Kind == "Texture" ? " " + Rect : "") + (Alpha < 0.995f ? $" (alpha {Alpha:0.00})" : "");
+            + (string.IsNullOrEmpty(Style?.name) ? "" : " [" + Style.name + "]") + (Kind == "Texture" ? " " + Rect : "") + (Alpha < 0.995f ? $" (alpha {Alpha:0.00})" : "");
     }
 
     public class GUIStyleState
@@ -31,6 +31,7 @@ namespace UnityEngine
 
     public class GUIStyle
     {
+        public string name = "";
         public TextAnchor alignment;
         public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(),
             active = new GUIStyleState(), focused = new GUIStyleState();

@@ -143,22 +143,21 @@ public class HudTests
     public void InfoPaneHighlightsTheEquippedAmmoAndStylesTheHungerBar()
     {
         using var g = Game.InLevel();
-        GUIStyle[] styles = g.Hud.HUDskin.customStyles;
         g.Equip.Items[5] = 3;
         g.Equip.CurrentLoad = 3;
         g.Do("wait 0.02");
-        Assert.Same(styles[10], Game.Drawn("Stick: 10").Style);
-        Assert.Same(styles[7], Game.Drawn("Wood: 5").Style);
-        Assert.NotNull(Game.Drawn("Food: 3"));
-        Assert.NotNull(Game.Drawn("Satchel: 3/30"));
-        Assert.Contains(StandIn.Drawn, d => d.Texture == styles[9].normal.background);
+        Assert.Contains("Label: Stick: 10 [HUDskin 10]", g.Screen);
+        Assert.Contains("Label: Wood: 5 [HUDskin 7]", g.Screen);
+        Assert.Contains("Label: Food: 3 [HUDskin 7]", g.Screen);
+        Assert.Contains("Label: Satchel: 3/30", g.Screen);
+        Assert.Contains("Texture: HUDskin 9 normal", g.Screen);
         g.Hud.Immune = true;
         g.Do("press 2");
-        Assert.Same(styles[10], Game.Drawn("Wood: 5").Style);
-        Assert.Contains(StandIn.Drawn, d => d.Texture == styles[9].active.background);
+        Assert.Contains("Label: Wood: 5 [HUDskin 10]", g.Screen);
+        Assert.Contains("Texture: HUDskin 9 active", g.Screen);
         g.Hud.poisoned = 8;
         g.Do("wait 0.02");
-        GuiEntry bar = StandIn.Drawn.Single(d => d.Texture == styles[9].hover.background);
+        GuiEntry bar = StandIn.Drawn.Single(d => d.Text == "HUDskin 9 hover");
         Assert.Equal(Screen.height * g.Hud.HungerLevel / 100, bar.Rect.height, 1);
     }
 
