@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class Host
 {
-    const string Usage = "Commands: wait S | press KEY | hold KEY S | click TEXT | slide N VALUE | turn DEGREES | quit";
+    const string Usage = "Commands: wait S | press KEY | hold KEY S | down KEY | up KEY | click TEXT | slide N VALUE | turn DEGREES | quit";
     readonly List<int> loaded = new List<int>();
 
     public bool Done { get; private set; }
@@ -54,6 +54,14 @@ public class Host
                     StandIn.Press(key);
                     Run(words[0] == "hold" ? Seconds(words[2]) : 1);
                     StandIn.Release(key);
+                    Run(1);
+                    break;
+                case "down":
+                    StandIn.Press(Key(words[1]));
+                    Run(1);
+                    break;
+                case "up":
+                    StandIn.Release(Key(words[1]));
                     Run(1);
                     break;
                 case "click":

@@ -38,6 +38,7 @@ public static class Scenes
         MenuScript menu = player.AddComponent<MenuScript>();
         Arm arm = player.AddComponent<Arm>();
         player.AddComponent<ArrowTrack>();
+        player.AddComponent<Walk>();
         player.AddComponent<AudioSource>();
         GameObject eye = Child(player, "Camera", new Vector3(0, 1.6f, 0));
         hud.cam = eye.AddComponent<Camera>();
@@ -164,7 +165,7 @@ public static class Scenes
     {
         var root = new GameObject(name) { layer = 11 };
         Part(root, "Body", new Vector3(0, 1.2f, 0), 0.6f, ragdoll);
-        Part(root, "Head", new Vector3(0, 1.7f, 0.7f), 0.3f, ragdoll);
+        Part(root, "Head", new Vector3(0, 1.4f, 0.7f), 0.3f, ragdoll);
         Part(root, "Leg", new Vector3(0, 0.4f, 0), 0.35f, ragdoll);
         Part(root, "Tail", new Vector3(0, 1.2f, -0.8f), 0.25f, ragdoll);
         return root;

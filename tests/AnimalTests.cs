@@ -26,12 +26,10 @@ public class AnimalTests
         Transform tail = Part(animal, "Tail");
         Transform earlier = Game.StuckArrow(0, tail);
         animal.SendMessage("ArrowAdd", new[] { earlier, tail });
-        StandIn.Press(KeyCode.Mouse0);
-        g.Do("wait 1");
-        animal.position = new Vector3(0.2f, -0.3f, 6.7f);
+        g.Do("down Mouse0", "wait 1");
+        animal.position = new Vector3(0.2f, 0, 6.7f);
         animal.rotation = Quaternion.Euler(0, 180, 0);
-        StandIn.Release(KeyCode.Mouse0);
-        g.Do("wait 0.2");
+        g.Do("up Mouse0", "wait 0.2");
         Assert.False(animal.GetComponent(brainType));
         Transform rag = GameObject.Find(name + "Rag(Clone)").transform;
         Transform head = Part(rag, "Head"), stuck = head.GetComponentsInChildren(typeof(Transform)).Skip(1).Single().transform;

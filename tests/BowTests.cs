@@ -43,9 +43,7 @@ public class BowTests
 
         g.Equip.EquippedAmmo = 1;
         g.Equip.Ammo[1] = 1;
-        StandIn.Press(KeyCode.Mouse0);
-        g.Do("wait 0.8", "press Escape");
-        StandIn.Release(KeyCode.Mouse0);
+        g.Do("down Mouse0", "wait 0.8", "press Escape", "up Mouse0");
         Assert.Equal(0, g.Equip.Ammo[1]);
         Assert.InRange(Flying().rigidbody.velocity.magnitude, 32, 34);
         Object.Destroy(Flying().gameObject);
@@ -63,9 +61,7 @@ public class BowTests
         Assert.Equal(2, g.Equip.EquippedAmmo);
         g.Do("press 1");
         Assert.Equal(0, g.Equip.EquippedAmmo);
-        StandIn.Press(KeyCode.Mouse0);
-        g.Do("press 3");
-        StandIn.Release(KeyCode.Mouse0);
+        g.Do("down Mouse0", "press 3", "up Mouse0");
         Assert.Equal(0, g.Equip.EquippedAmmo);
     }
 
