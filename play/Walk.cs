@@ -6,6 +6,7 @@ using UnityEngine;
 
 public class Walk : MonoBehaviour
 {
+    static readonly Vector3[] Ways = { -Vector3.forward, -Vector3.right, Vector3.forward, Vector3.right };
     public float Speed = 2;
     HUD hud;
     GameOptions options;
@@ -22,9 +23,8 @@ public class Walk : MonoBehaviour
     public void Update()
     {
         if (paused) return;
-        Vector3[] ways = { -Vector3.forward, -Vector3.right, Vector3.forward, Vector3.right };
-        for (int i = 0; i < ways.Length; i++)
+        for (int i = 0; i < Ways.Length; i++)
             if (Input.GetKey(hud.menuScript.keyCodes[options.PlayerKeys[i]]))
-                transform.position += transform.TransformDirection(ways[i]) * Speed * Time.deltaTime;
+                transform.position += transform.TransformDirection(Ways[i]) * Speed * Time.deltaTime;
     }
 }
