@@ -26,11 +26,11 @@ public class ArrowTrack : MonoBehaviour {
 	public void ResetMaxOnScreen(int newmax) {
 		int Here=0;
 		Transform[] newarck = new Transform[newmax];
-		// When growing, old slots are copied to the same indexes and Loc points past them. For
-		// example, going from 100 to 150 sets Loc to 100. An equal size sets Loc to 0.
+		// When growing, old slots are copied oldest first, from Loc on, and Loc points past them.
+		// For example, going from 100 to 150 sets Loc to 100. An equal size sets Loc to 0.
 		if (newmax >= MaxArrowsOnScreen) {
 			foreach (Transform ark in ArrowsAlive) {
-				newarck[Here] = ArrowsAlive[Here];					
+				newarck[Here] = ArrowsAlive[(Loc + Here) % ArrowsAlive.Length];					
 				Here++;
 			}
 			if (Here < newmax)
@@ -39,11 +39,15 @@ public class ArrowTrack : MonoBehaviour {
 				Loc=0;
 		}
 		else {
-			// When shrinking, the slots at the end of the array are kept. For example, going from
-			// 100 to 40 keeps slots 60–99. Dropped arrows are not sent EndArrow.
+			// When shrinking, the newest newmax arrows are kept, oldest first. For example, going
+			// from 100 to 40 keeps the 40 arrows written last. Dropped arrows are sent EndArrow.
 			Here=ArrowsAlive.Length - newmax; // Keep the last newmax arrows
-			for (int i=0; i<newmax; i++) {
-				newarck[i] = ArrowsAlive[Here + i];
+			for (int i=0; i<ArrowsAlive.Length; i++) {
+				Transform ark = ArrowsAlive[(Loc + i) % ArrowsAlive.Length];
+				if (i >= Here)
+					newarck[i - Here] = ark;
+				else if (ark)
+					ark.SendMessage("EndArrow");
 			}
 			Loc=0;
 		}

@@ -115,8 +115,9 @@ public class GameOptions : MonoBehaviour {
 	public Vector2 ReadConfig(string fileName) {
 		// -1 means no usable size was read.
 		int w=-1, h=-1;
+		StreamReader sr = null;
 		try {
-			StreamReader sr = new StreamReader(Application.dataPath + System.IO.Path.DirectorySeparatorChar + fileName);
+			sr = new StreamReader(Application.dataPath + System.IO.Path.DirectorySeparatorChar + fileName);
 			if (sr!=null) { // If successfully opened, read text
 				bool fixVer=false;
 				string line=sr.ReadLine();
@@ -150,6 +151,8 @@ public class GameOptions : MonoBehaviour {
 		} catch (System.Exception) {
 			// A missing file or a value that won't parse ends up here. The fields parsed before
 			// the failure keep their new values and are written back.
+			if (sr != null)
+				sr.Close();
 			WriteConfig(fileName);
 		}
 		return new Vector2(w,h);

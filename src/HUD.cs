@@ -601,6 +601,8 @@ public class HUD : MonoBehaviour {
 			
 				if (Time.time - time >= 5){
 					Equip.EquipMessages.RemoveAt(i);
+					i--;
+					continue;
 				}
 			}
 			

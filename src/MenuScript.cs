@@ -560,6 +560,7 @@ public class MenuScript : MonoBehaviour
 			this.OptsEtime = Time.time;
 			this.CurrentMenu = "TOC";
 			this.Opts.Vol = this.OptsOldVol;
+			this.hud.AmbientAudio.BroadcastMessage("SetVolume", SendMessageOptions.DontRequireReceiver);
 			this.Opts.SFXvol = this.OptsOldSFXvol;
 			this.PlayerKeys = this.copyList(this.Opts.PlayerKeys);
 		}
@@ -1001,6 +1002,7 @@ public class MenuScript : MonoBehaviour
 			if (GUILayout.Button("Cancel", this.hud.HUDskin.button, new GUILayoutOption[0]))
 			{
 				this.Opts.Vol = this.OptsOldVol;
+				this.hud.AmbientAudio.BroadcastMessage("SetVolume", SendMessageOptions.DontRequireReceiver);
 				this.Opts.SFXvol = this.OptsOldSFXvol;
 				this.ActivateMenu("TOC");
 				this.PlayerKeys = this.copyList(this.Opts.PlayerKeys);
@@ -1084,8 +1086,7 @@ public class MenuScript : MonoBehaviour
 		
 		GUI.Box(backWin, string.Empty, this.hud.HUDskin.customStyles[0]);
 
-		// The y offset scales backWin.y, not backWin.height.
-		GUILayout.BeginArea(new Rect(backWin.x + backWin.width * 0.01f, backWin.y + backWin.y * 0.02f, backWin.width * 0.5f, backWin.height - backWin.height * 0.03f));
+		GUILayout.BeginArea(new Rect(backWin.x + backWin.width * 0.01f, backWin.y + backWin.height * 0.02f, backWin.width * 0.5f, backWin.height - backWin.height * 0.03f));
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
 		GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Satchel  ", this.hud.Equip.CurrentLoad.ToString()), "/"), this.hud.Equip.Capacity.ToString()), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 		int itemCursor = 0;

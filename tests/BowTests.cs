@@ -113,12 +113,13 @@ public class BowTests
         Assert.Equal(2, (int)Game.Field(track, "Loc"));
         track.NewArrow(a[3]);
         track.NewArrow(a[4]);
-        Assert.Equal(new[] { a[2], a[1], a[3], a[4] }, Alive());
+        Assert.Equal(new[] { a[1], a[2], a[3], a[4] }, Alive());
         track.ResetMaxOnScreen(2);
         Assert.Equal(new[] { a[3], a[4] }, Alive());
         track.NewArrow(a[5]);
+        track.ResetMaxOnScreen(1);
         g.Do("wait 0.02");
-        Assert.False(a[3]);
-        Assert.True(a[1]);
+        Assert.Equal(new[] { a[5] }, Alive());
+        Assert.Equal((false, false, false, false), ((bool)a[1], (bool)a[2], (bool)a[3], (bool)a[4]));
     }
 }

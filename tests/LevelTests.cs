@@ -57,6 +57,7 @@ public class LevelTests
         g.Restart();
         Assert.Equal(1024, Screen.width);
         Assert.Equal(written, File.ReadAllLines(file));
+        new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
     }
 
     [Fact]
