@@ -31,33 +31,33 @@ public class Arrow : MonoBehaviour
         if (!Done)
         {
             Done = true;
-            Transform clone = UnityEngine.Object.Instantiate(ArrowP, hitInfo.point, ((Component) this).transform.rotation) as Transform;
+            Transform clone = UnityEngine.Object.Instantiate(ArrowP, hitInfo.point, transform.rotation) as Transform;
             // The stuck arrow copy is parented to the hit transform, so it moves with that body
             // part.
             clone.parent = hitInfo.transform;
-            ((Component) Player).SendMessage("NewArrow", clone, SendMessageOptions.DontRequireReceiver);
-            ((Component) hitInfo.transform).SendMessageUpwards("ArrowAdd", new Transform[]{clone, ((Component) clone.parent).transform}, SendMessageOptions.DontRequireReceiver);
-            ((Component) hitInfo.transform).SendMessageUpwards("ArrowVel", ((Component) this).rigidbody.velocity, SendMessageOptions.DontRequireReceiver);
-            ((Component) hitInfo.transform).SendMessageUpwards("BeenHit", damage, SendMessageOptions.DontRequireReceiver);
-            if (hitInfo.rigidbody) hitInfo.rigidbody.AddForceAtPosition(((Component) this).rigidbody.velocity, clone.position, ForceMode.Impulse);
-            ((Component) this).transform.DetachChildren();
-            UnityEngine.Object.Destroy(((Component) this).gameObject);
+            Player.SendMessage("NewArrow", clone, SendMessageOptions.DontRequireReceiver);
+            hitInfo.transform.SendMessageUpwards("ArrowAdd", new Transform[]{clone, clone.parent}, SendMessageOptions.DontRequireReceiver);
+            hitInfo.transform.SendMessageUpwards("ArrowVel", rigidbody.velocity, SendMessageOptions.DontRequireReceiver);
+            hitInfo.transform.SendMessageUpwards("BeenHit", damage, SendMessageOptions.DontRequireReceiver);
+            if (hitInfo.rigidbody) hitInfo.rigidbody.AddForceAtPosition(rigidbody.velocity, clone.position, ForceMode.Impulse);
+            transform.DetachChildren();
+            UnityEngine.Object.Destroy(gameObject);
         }
     }
 
     public virtual void Update()
     {
         // Points the arrow along its flight direction; the arrow's local up axis is its shaft.
-        if (!Done) ((Component) this).transform.up = ((Component) this).rigidbody.velocity.normalized;
-        if (Vector3.Distance(Player.position, ((Component) this).transform.position) > 1000)
+        if (!Done) transform.up = rigidbody.velocity.normalized;
+        if (Vector3.Distance(Player.position, transform.position) > 1000)
         {
-            ((Component) this).transform.DetachChildren();
-            UnityEngine.Object.Destroy(((Component) this).gameObject);
+            transform.DetachChildren();
+            UnityEngine.Object.Destroy(gameObject);
         }
         RaycastHit hit = default(RaycastHit);
         // The ray runs the length of the shaft, from 1.36 behind to 1.36 ahead of the centre, so
         // it catches hits that one frame's movement would jump past.
-        if (Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, -1.36f, 0)), ((Component) this).transform.TransformDirection(Vector3.up), out hit, 2.72f, mask)) HitSomething(hit);
+        if (Physics.Raycast(transform.TransformPoint(new Vector3(0, -1.36f, 0)), transform.TransformDirection(Vector3.up), out hit, 2.72f, mask)) HitSomething(hit);
     }
 
     public virtual void Main()

@@ -28,8 +28,8 @@ public class ArrowPickup : MonoBehaviour
     {
         // The int Range excludes its upper bound, so {1,10} gives 1 to 9.
         if (useRandom) Amount = UnityEngine.Random.Range(RandAmount[0], RandAmount[1]);
-        Opts = ((Component) GameObject.FindWithTag("GameController").GetComponent(typeof(GameOptions))) as GameOptions;
-        ((Component) this).audio.volume = Opts.SFXvol;
+        Opts = GameObject.FindWithTag("GameController").GetComponent(typeof(GameOptions)) as GameOptions;
+        audio.volume = Opts.SFXvol;
     }
 
     public virtual void Activated(PlayerEquipment Equip)
@@ -41,14 +41,14 @@ public class ArrowPickup : MonoBehaviour
             Equip.AddMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("+", Amount.ToString()), collectMessage), Time.time);
             // Knocks the parent body away from the pickup point when it has a rigidbody, such as a
             // ragdoll carrying the arrow.
-            if ((Component) ((Component) this).transform.parent)
+            if (transform.parent)
             {
-                if (((Component) ((Component) this).transform.parent as Component).rigidbody)
+                if (transform.parent.rigidbody)
                 {
-                    ((Component) ((Component) this).transform.parent as Component).rigidbody.AddForceAtPosition(Vector3.Normalize(((Component) this).transform.position - ((Component) ((Component) this).transform.parent as Component).rigidbody.position) * 21.5879f, ((Component) this).transform.position, ForceMode.Impulse);
+                    transform.parent.rigidbody.AddForceAtPosition(Vector3.Normalize(transform.position - transform.parent.rigidbody.position) * 21.5879f, transform.position, ForceMode.Impulse);
                 }
             }
-            UnityEngine.Object.Destroy(((Component) this).gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
         else
         {
@@ -69,7 +69,7 @@ public class ArrowPickup : MonoBehaviour
 
     public virtual void EndArrow()
     {
-        UnityEngine.Object.Destroy(((Component) this).gameObject);
+        UnityEngine.Object.Destroy(gameObject);
     }
 
     public virtual void Main()

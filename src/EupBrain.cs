@@ -144,13 +144,13 @@ public class EupBrain : MonoBehaviour
     {
         this.Player = GameObject.Find("Player").transform;
         this.CC = ((CharacterController)(this.GetComponent(typeof(CharacterController))));
-        ((Component)(this)).animation.wrapMode = WrapMode.Once;
-        ((Component)(this)).animation[this.walkAnim].wrapMode = WrapMode.Loop;
-        ((Component)(this)).animation[this.standAnim].wrapMode = WrapMode.Loop;
-        ((Component)(this)).animation[this.runAnim].wrapMode = WrapMode.Loop;
+        this.animation.wrapMode = WrapMode.Once;
+        this.animation[this.walkAnim].wrapMode = WrapMode.Loop;
+        this.animation[this.standAnim].wrapMode = WrapMode.Loop;
+        this.animation[this.runAnim].wrapMode = WrapMode.Loop;
         this.rotAngle = this.transform.rotation.eulerAngles;
         this.Walking = true;
-        ((Component)(this)).animation.Play(this.walkAnim);
+        this.animation.Play(this.walkAnim);
         this.standingTme = UnityEngine.Random.Range(this.standingMinMax[0], this.standingMinMax[1]);
         this.walkingTme = UnityEngine.Random.Range(this.walkingMinMax[0], this.walkingMinMax[1]);
         this.rotatingTme = UnityEngine.Random.Range(this.rotatingMinMax[0], this.rotatingMinMax[1]);
@@ -233,7 +233,7 @@ public class EupBrain : MonoBehaviour
             this.walkingTme = UnityEngine.Random.Range(this.runningMinMax[0], this.runningMinMax[1]);
             this.lastSpeed = this.currentSpeed;
             this.currentSpeedTme = 0f;
-            ((Component)(this)).animation.CrossFade(this.runAnim, 0.7f);
+            this.animation.CrossFade(this.runAnim, 0.7f);
         }
     }
     
@@ -261,11 +261,11 @@ public class EupBrain : MonoBehaviour
                 }
             }
         }
-        Transform RagClone = ((Transform)(UnityEngine.Object.Instantiate(this.Rag, ((Component)(this)).transform.position, ((Component)(this)).transform.rotation)));
+        Transform RagClone = ((Transform)(UnityEngine.Object.Instantiate(this.Rag, this.transform.position, this.transform.rotation)));
         // Bones are paired by index: Rag must list its transforms in the same order as this
         // object, and this object needs at least as many.
-        Component[] gibs = ((Component[])(RagClone.GetComponentsInChildren(typeof(Transform))));
-        Component[] oGGibs = ((Component[])(((Component)(((Component)(this)).transform)).GetComponentsInChildren(typeof(Transform))));
+        Component[] gibs = RagClone.GetComponentsInChildren(typeof(Transform));
+        Component[] oGGibs = this.transform.GetComponentsInChildren(typeof(Transform));
         for(int i = 0; i < gibs.Length; i++)
         {
             gibs[i].transform.position = oGGibs[i].transform.position;
@@ -281,13 +281,13 @@ public class EupBrain : MonoBehaviour
                     }
                     Transform[] TheArrow2 = ((Transform[])(item2));
                     // An arrow follows the ragdoll bone named like the part it hit.
-                    if((TheArrow2[1]).name == (gibs[i].transform).name && (bool)(TheArrow2[0]))
+                    if((TheArrow2[1]).name == (gibs[i].transform).name && TheArrow2[0])
                     {
                         TheArrow2[0].parent = gibs[i].transform;
                         UnityRuntimeServices.Update(enumerator2, TheArrow2);
                         // Only the bone holding the last hitArrows entry gets the impulse, and
                         // only if it has a Rigidbody.
-                        if((bool)(gibs[i].rigidbody) && RuntimeServices.EqualityOperator(TheArrow2, this.hitArrows[(this.hitArrows.length - 1)]))
+                        if(gibs[i].rigidbody && RuntimeServices.EqualityOperator(TheArrow2, this.hitArrows[(this.hitArrows.length - 1)]))
                         {
                             gibs[i].rigidbody.AddForceAtPosition(this.endVelocity, TheArrow2[0].position, ForceMode.Impulse);
                             UnityRuntimeServices.Update(enumerator2, TheArrow2);
@@ -298,12 +298,12 @@ public class EupBrain : MonoBehaviour
         }
         // Destroy acts at frame end; Dead blocks a second Die from another hit before then.
         this.Dead = true;
-        UnityEngine.Object.Destroy(((Component)(this)).gameObject);
+        UnityEngine.Object.Destroy(this.gameObject);
     }
     
     private void walking()
     {
-        Vector3 forward = ((Component)(this)).transform.TransformDirection(Vector3.forward);
+        Vector3 forward = this.transform.TransformDirection(Vector3.forward);
         this.CC.SimpleMove(forward * this.currentSpeed);
     }
     
@@ -313,7 +313,7 @@ public class EupBrain : MonoBehaviour
     /// </summary>
     private void rotating()
     {
-        ((Component)(this)).transform.rotation = Quaternion.Slerp(((Component)(this)).transform.rotation, Quaternion.Euler(this.rotAngle), (Time.deltaTime * this.RotSpeed));
+        this.transform.rotation = Quaternion.Slerp(this.transform.rotation, Quaternion.Euler(this.rotAngle), (Time.deltaTime * this.RotSpeed));
     }
     
     /// <summary>
@@ -328,11 +328,11 @@ public class EupBrain : MonoBehaviour
         }
         if(this.avoidRight)
         {
-            ((Component)(this)).transform.rotation = Quaternion.Euler((((Component)(this)).transform.rotation.eulerAngles + new Vector3(0f, (Time.deltaTime * speeder), 0f)));
+            this.transform.rotation = Quaternion.Euler((this.transform.rotation.eulerAngles + new Vector3(0f, (Time.deltaTime * speeder), 0f)));
         }
         else
         {
-            ((Component)(this)).transform.rotation = Quaternion.Euler((((Component)(this)).transform.rotation.eulerAngles - new Vector3(0f, (Time.deltaTime * speeder), 0f)));
+            this.transform.rotation = Quaternion.Euler((this.transform.rotation.eulerAngles - new Vector3(0f, (Time.deltaTime * speeder), 0f)));
         }
     }
     
@@ -352,7 +352,7 @@ public class EupBrain : MonoBehaviour
                 if(!(this.rotatingTme > 0))
                 {
                     this.rotatingTme = UnityEngine.Random.Range(this.rotatingMinMax[0], this.rotatingMinMax[1]);
-                    this.rotAngle = ((Component)(this)).transform.rotation.eulerAngles + new Vector3(0f, UnityEngine.Random.Range(-180f, 180f), 0f);
+                    this.rotAngle = this.transform.rotation.eulerAngles + new Vector3(0f, UnityEngine.Random.Range(-180f, 180f), 0f);
                 }
             }
             float noticeDist = this.noticeDistance;
@@ -375,18 +375,18 @@ public class EupBrain : MonoBehaviour
             this.walkingTme -= Time.deltaTime;
             // When the timer is out and the player is far enough away, running drops to walking
             // and walking drops to standing.
-            if(!(this.walkingTme > 0) && !(Vector3.Distance(this.Player.position, ((Component)(this)).transform.position) < noticeDist))
+            if(!(this.walkingTme > 0) && !(Vector3.Distance(this.Player.position, this.transform.position) < noticeDist))
             {
                 if(this.Running)
                 {
                     this.walkingTme = UnityEngine.Random.Range(this.walkingMinMax[0], this.walkingMinMax[1]);
-                    ((Component)(this)).animation.CrossFade(this.walkAnim, 0.7f);
+                    this.animation.CrossFade(this.walkAnim, 0.7f);
                 }
                 else
                 {
                     this.Walking = false;
                     this.Standing = true;
-                    ((Component)(this)).animation.CrossFade(this.standAnim, 0.7f);
+                    this.animation.CrossFade(this.standAnim, 0.7f);
                     this.standingTme = UnityEngine.Random.Range(this.standingMinMax[0], this.standingMinMax[1]);
                 }
                 this.Running = false;
@@ -396,7 +396,7 @@ public class EupBrain : MonoBehaviour
             else
             {
                 // A nearby player only keeps it walking; only BeenHit sets Running.
-                if(!(Vector3.Distance(this.Player.position, ((Component)(this)).transform.position) > this.noticeDistance))
+                if(!(Vector3.Distance(this.Player.position, this.transform.position) > this.noticeDistance))
                 {
                     this.walkingTme = UnityEngine.Random.Range(this.walkingMinMax[0], this.walkingMinMax[1]);
                 }
@@ -415,7 +415,7 @@ public class EupBrain : MonoBehaviour
                 }
                 // A nearby player, or a hit while standing, restarts movement; after a hit the
                 // timer BeenHit set is kept.
-                if(Vector3.Distance(this.Player.position, ((Component)(this)).transform.position) <= this.noticeDistance || this.Running)
+                if(Vector3.Distance(this.Player.position, this.transform.position) <= this.noticeDistance || this.Running)
                 {
                     this.Walking = true;
                     this.lastSpeed = 0f;
@@ -425,20 +425,20 @@ public class EupBrain : MonoBehaviour
                         this.currentSpeedTme = 0f;
                         this.Standing = false;
                         this.standingTme = 0f;
-                        ((Component)(this)).animation.CrossFade(this.walkAnim, 1.5f);
+                        this.animation.CrossFade(this.walkAnim, 1.5f);
                     }
                     else
                     {
-                        ((Component)(this)).animation.CrossFade(this.runAnim, 0.7f);
+                        this.animation.CrossFade(this.runAnim, 0.7f);
                     }
                 }
                 this.standingTme -= Time.deltaTime;
                 // Standing ends only when its timer and the current idle clip have both run out.
-                if(!(this.standingTme > 0) && !(((Component)(this)).animation.IsPlaying(this.currentClip)) && this.Walking != true)
+                if(!(this.standingTme > 0) && !(this.animation.IsPlaying(this.currentClip)) && this.Walking != true)
                 {
                     this.standingTme = 0f;
-                    ((Component)(this)).animation.Play(this.standAnim);
-                    ((Component)(this)).animation.CrossFade(this.walkAnim, 1f);
+                    this.animation.Play(this.standAnim);
+                    this.animation.CrossFade(this.walkAnim, 1f);
                     this.Walking = true;
                     this.lastSpeed = 0f;
                     this.Standing = false;
@@ -447,10 +447,10 @@ public class EupBrain : MonoBehaviour
                 }
                 // A new idle clip starts only after the animal has fully stopped and the last clip
                 // has ended.
-                if(!(this.Walking) && !(((Component)(this)).animation.IsPlaying(this.currentClip)) && !(this.currentSpeed > 0))
+                if(!(this.Walking) && !(this.animation.IsPlaying(this.currentClip)) && !(this.currentSpeed > 0))
                 {
                     this.currentClip = this.Anims[UnityEngine.Random.Range(0, (this.Anims).Length)];
-                    ((Component)(this)).animation.Play(this.currentClip);
+                    this.animation.Play(this.currentClip);
                 }
             }
         }
@@ -465,15 +465,15 @@ public class EupBrain : MonoBehaviour
     {
         if(!(this.Avoiding) && this.Walking == true)
         {
-            if(Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(this.raySpread, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(Vector3.forward), this.avoidDist, this.layerMask) || Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(-this.raySpread, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(Vector3.forward), this.avoidDist, this.layerMask) || Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(Vector3.forward), this.avoidDist, this.layerMask))
+            if(Physics.Raycast(this.transform.TransformPoint(new Vector3(this.raySpread, this.rayHeight, 0f)), this.transform.TransformDirection(Vector3.forward), this.avoidDist, this.layerMask) || Physics.Raycast(this.transform.TransformPoint(new Vector3(-this.raySpread, this.rayHeight, 0f)), this.transform.TransformDirection(Vector3.forward), this.avoidDist, this.layerMask) || Physics.Raycast(this.transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), this.transform.TransformDirection(Vector3.forward), this.avoidDist, this.layerMask))
             {
-                if(Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(Vector3.right), 4f, this.layerMask))
+                if(Physics.Raycast(this.transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), this.transform.TransformDirection(Vector3.right), 4f, this.layerMask))
                 {
                     this.avoidRight = false;
                 }
                 else
                 {
-                    if(Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(-Vector3.right), 4f, this.layerMask))
+                    if(Physics.Raycast(this.transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), this.transform.TransformDirection(-Vector3.right), 4f, this.layerMask))
                     {
                         this.avoidRight = true;
                     }
@@ -496,12 +496,12 @@ public class EupBrain : MonoBehaviour
         {
             // All three rays must be clear for 2 units beyond avoidDist before avoidance ends,
             // e.g. 8 for avoidDist 6, so the state does not flicker.
-            if(this.Avoiding && this.Walking && !(Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(this.raySpread, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(Vector3.forward), (this.avoidDist + 2), this.layerMask)) && !(Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(-this.raySpread, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(Vector3.forward), (this.avoidDist + 2), this.layerMask)) && !(Physics.Raycast(((Component)(this)).transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), ((Component)(this)).transform.TransformDirection(Vector3.forward), (this.avoidDist + 2), this.layerMask)))
+            if(this.Avoiding && this.Walking && !(Physics.Raycast(this.transform.TransformPoint(new Vector3(this.raySpread, this.rayHeight, 0f)), this.transform.TransformDirection(Vector3.forward), (this.avoidDist + 2), this.layerMask)) && !(Physics.Raycast(this.transform.TransformPoint(new Vector3(-this.raySpread, this.rayHeight, 0f)), this.transform.TransformDirection(Vector3.forward), (this.avoidDist + 2), this.layerMask)) && !(Physics.Raycast(this.transform.TransformPoint(new Vector3(0f, this.rayHeight, 0f)), this.transform.TransformDirection(Vector3.forward), (this.avoidDist + 2), this.layerMask)))
             {
                 this.Avoiding = false;
                 // Resetting the target stops rotating() from swinging back to the heading held
                 // before avoidance.
-                this.rotAngle = ((Component)(this)).transform.rotation.eulerAngles;
+                this.rotAngle = this.transform.rotation.eulerAngles;
             }
         }
     }

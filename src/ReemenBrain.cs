@@ -121,15 +121,15 @@ public class ReemenBrain : MonoBehaviour
 
     public virtual void Start()
     {
-        Player = (GameObject.Find("Player") as GameObject).transform;
-        CC = ((Component) this).GetComponent(typeof(CharacterController)) as CharacterController;
-        (((Component) this).animation as Animation).wrapMode = WrapMode.Once;
-        ((((Component) this).animation as Animation)[walkAnim] as AnimationState).wrapMode = WrapMode.Loop;
-        ((((Component) this).animation as Animation)[standAnim] as AnimationState).wrapMode = WrapMode.Loop;
-        ((((Component) this).animation as Animation)[runAnim] as AnimationState).wrapMode = WrapMode.Loop;
-        rotAngle = ((Component) this).transform.rotation.eulerAngles;
+        Player = GameObject.Find("Player").transform;
+        CC = GetComponent(typeof(CharacterController)) as CharacterController;
+        animation.wrapMode = WrapMode.Once;
+        animation[walkAnim].wrapMode = WrapMode.Loop;
+        animation[standAnim].wrapMode = WrapMode.Loop;
+        animation[runAnim].wrapMode = WrapMode.Loop;
+        rotAngle = transform.rotation.eulerAngles;
         Walking = true;
-        (((Component) this).animation as Animation).Play(walkAnim);
+        animation.Play(walkAnim);
         standingTme = UnityEngine.Random.Range(standingMinMax[0], standingMinMax[1]);
         walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
         rotatingTme = UnityEngine.Random.Range(rotatingMinMax[0], rotatingMinMax[1]);
@@ -149,7 +149,7 @@ public class ReemenBrain : MonoBehaviour
     public virtual void BeenHit(float damage)
     {
         // Every hit releases a new toxin cloud, even a killing one.
-        toxScript = ((UnityEngine.Object.Instantiate(toxin, ((Component) this).transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
+        toxScript = ((UnityEngine.Object.Instantiate(toxin, transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
         toxScript.Player = Player;
         // Uses the most recently added arrow pair, so ArrowAdd must arrive before BeenHit; Arrow
         // sends ArrowAdd, ArrowVel, then BeenHit in that order. An empty list here throws.
@@ -166,7 +166,7 @@ public class ReemenBrain : MonoBehaviour
             for (int i = 0; i < names.Length; i++)
             {
                 string n = names[i];
-                if ((last[1] as Transform).name == n) hit = true;
+                if (last[1].name == n) hit = true;
                 if (!hit) key++;
             }
         }
@@ -182,7 +182,7 @@ public class ReemenBrain : MonoBehaviour
         }
         HitPoints -= damage;
         // A head shot kills regardless of remaining HitPoints.
-        if ((last[1] as Transform).name == headShot) HitPoints = 0;
+        if (last[1].name == headShot) HitPoints = 0;
         // The Dead check stops Die from running twice; a surviving creature switches to running
         // for a random time from runningMinMax.
         if (!(HitPoints > 0) && !Dead)
@@ -193,7 +193,7 @@ public class ReemenBrain : MonoBehaviour
             walkingTme = UnityEngine.Random.Range(runningMinMax[0], runningMinMax[1]);
             lastSpeed = currentSpeed;
             currentSpeedTme = 0;
-            (((Component) this).animation as Animation).CrossFade(runAnim, 0.7f);
+            animation.CrossFade(runAnim, 0.7f);
         }
     }
 
@@ -209,46 +209,46 @@ public class ReemenBrain : MonoBehaviour
         {
             if (pair[0])
             {
-                (pair[0] as Transform).parent = null;
+                pair[0].parent = null;
             }
         }
-        Transform clone = UnityEngine.Object.Instantiate(Rag, ((Component) this).transform.position, ((Component) this).transform.rotation) as Transform;
+        Transform clone = UnityEngine.Object.Instantiate(Rag, transform.position, transform.rotation) as Transform;
         Component[] Parts = clone.GetComponentsInChildren(typeof(Transform));
-        Component[] ENParts = ((Component) ((Component) this).transform).GetComponentsInChildren(typeof(Transform));
+        Component[] ENParts = transform.GetComponentsInChildren(typeof(Transform));
         int n = 0;
         // Matches bones by index, so Rag must have the same Transform hierarchy order and count as
         // this creature; a shorter list here throws.
         for (n = 0; n < Parts.Length; n++)
         {
-            (Parts[n] as Component).transform.position = (ENParts[n] as Component).transform.position;
-            (Parts[n] as Component).transform.localRotation = (ENParts[n] as Component).transform.localRotation;
+            Parts[n].transform.position = ENParts[n].transform.position;
+            Parts[n].transform.localRotation = ENParts[n].transform.localRotation;
             foreach (Transform[] pair in hitArrows)
             {
-                if ((pair[1] as Component).transform.name == (Parts[n] as Component).transform.name && (pair[0] as Component))
+                if (pair[1].name == Parts[n].transform.name && pair[0])
                 {
-                    pair[0].parent = (Parts[n] as Component).transform;
+                    pair[0].parent = Parts[n].transform;
                     // Only the last arrow's part gets the arrow's velocity as an impulse, so the
                     // killing shot pushes the ragdoll.
-                    if ((Parts[n] as Component).rigidbody && RuntimeServices.EqualityOperator(pair, hitArrows[hitArrows.length - 1]))
+                    if (Parts[n].rigidbody && RuntimeServices.EqualityOperator(pair, hitArrows[hitArrows.length - 1]))
                     {
-                        (Parts[n] as Component).rigidbody.AddForceAtPosition(endVelocity, (pair[0] as Component).transform.position, ForceMode.Impulse);
+                        Parts[n].rigidbody.AddForceAtPosition(endVelocity, pair[0].position, ForceMode.Impulse);
                     }
                 }
             }
         }
         Dead = true;
-        UnityEngine.Object.Destroy(((Component) this).gameObject);
+        UnityEngine.Object.Destroy(gameObject);
     }
 
     private void walking()
     {
-        Vector3 fwdVect = ((Component) this).transform.TransformDirection(Vector3.forward);
+        Vector3 fwdVect = transform.TransformDirection(Vector3.forward);
         CC.SimpleMove(fwdVect * currentSpeed);
     }
 
     private void rotating()
     {
-        ((Component) this).transform.rotation = Quaternion.Slerp(((Component) this).transform.rotation, Quaternion.Euler(rotAngle), Time.deltaTime * RotSpeed);
+        transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(rotAngle), Time.deltaTime * RotSpeed);
     }
 
     /// <summary>
@@ -259,9 +259,9 @@ public class ReemenBrain : MonoBehaviour
         float n = 35f;
         if (Running) n = 70f;
         if (avoidRight)
-            ((Component) this).transform.rotation = Quaternion.Euler(((Component) this).transform.rotation.eulerAngles + new Vector3(0, Time.deltaTime * n, 0));
+            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles + new Vector3(0, Time.deltaTime * n, 0));
         else
-            ((Component) this).transform.rotation = Quaternion.Euler(((Component) this).transform.rotation.eulerAngles - new Vector3(0, Time.deltaTime * n, 0));
+            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - new Vector3(0, Time.deltaTime * n, 0));
     }
 
     /// <summary>
@@ -284,7 +284,7 @@ public class ReemenBrain : MonoBehaviour
                     rotatingTme = UnityEngine.Random.Range(rotatingMinMax[0], rotatingMinMax[1]);
                     // Picks a new heading up to 180 degrees either way from the current one and
                     // slerps toward it.
-                    rotAngle = ((Component) this).transform.rotation.eulerAngles + new Vector3(0, UnityEngine.Random.Range(-180f, 180f), 0);
+                    rotAngle = transform.rotation.eulerAngles + new Vector3(0, UnityEngine.Random.Range(-180f, 180f), 0);
                 }
             }
             float dec;
@@ -298,16 +298,16 @@ public class ReemenBrain : MonoBehaviour
                 // noticeDistance away.
                 dec = noticeDistance * 4;
             }
-            else if (!(Vector3.Distance(Player.position, ((Component) this).transform.position) > noticeDistance))
+            else if (!(Vector3.Distance(Player.position, transform.position) > noticeDistance))
             {
                 Running = true;
                 walkingTme = UnityEngine.Random.Range(runningMinMax[0], runningMinMax[1]);
                 lastSpeed = currentSpeed;
-                (((Component) this).animation as Animation).CrossFade(runAnim, 0.7f);
+                animation.CrossFade(runAnim, 0.7f);
                 currentSpeedTme = 0;
                 currentSpeed = Mathf.Lerp(lastSpeed, RunSpeed, currentSpeedTme);
                 dec = noticeDistance * 4;
-                toxScript = ((UnityEngine.Object.Instantiate(toxin, ((Component) this).transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
+                toxScript = ((UnityEngine.Object.Instantiate(toxin, transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
                 toxScript.Player = Player;
             }
             else
@@ -321,25 +321,25 @@ public class ReemenBrain : MonoBehaviour
             walkingTme -= Time.deltaTime;
             // Ends the current phase only once its timer is up and the player is beyond dec; a run
             // drops to a walk, a walk drops to standing.
-            if (!(walkingTme > 0) && !(Vector3.Distance(Player.position, ((Component) this).transform.position) < dec))
+            if (!(walkingTme > 0) && !(Vector3.Distance(Player.position, transform.position) < dec))
             {
                 if (Running)
                 {
                     walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
-                    (((Component) this).animation as Animation).CrossFade(walkAnim, 0.7f);
+                    animation.CrossFade(walkAnim, 0.7f);
                 }
                 else
                 {
                     Walking = false;
                     Standing = true;
-                    (((Component) this).animation as Animation).CrossFade(standAnim, 0.7f);
+                    animation.CrossFade(standAnim, 0.7f);
                     standingTme = UnityEngine.Random.Range(standingMinMax[0], standingMinMax[1]);
                 }
                 Running = false;
                 lastSpeed = currentSpeed;
                 currentSpeedTme = 0;
             }
-            else if (!(Vector3.Distance(Player.position, ((Component) this).transform.position) > noticeDistance))
+            else if (!(Vector3.Distance(Player.position, transform.position) > noticeDistance))
                 walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
         }
         else if (Standing && !paused)
@@ -353,36 +353,36 @@ public class ReemenBrain : MonoBehaviour
             }
             // Running can still be true when set by BeenHit while standing, so a hit also makes it
             // flee.
-            if (Vector3.Distance(Player.position, ((Component) this).transform.position) <= noticeDistance || Running)
+            if (Vector3.Distance(Player.position, transform.position) <= noticeDistance || Running)
             {
                 Walking = true;
                 lastSpeed = 0;
                 Running = true;
                 walkingTme = UnityEngine.Random.Range(runningMinMax[0], runningMinMax[1]);
                 currentSpeedTme = 0;
-                (((Component) this).animation as Animation).CrossFade(runAnim, 0.7f);
-                toxScript = ((UnityEngine.Object.Instantiate(toxin, ((Component) this).transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
+                animation.CrossFade(runAnim, 0.7f);
+                toxScript = ((UnityEngine.Object.Instantiate(toxin, transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
                 toxScript.Player = Player;
             }
             standingTme -= Time.deltaTime;
             // Waits for the current idle clip to finish before walking again.
-            if (!(standingTme > 0) && !(((Component) this).animation as Animation).IsPlaying(currentClip) && !Walking)
+            if (!(standingTme > 0) && !animation.IsPlaying(currentClip) && !Walking)
             {
                 standingTme = 0;
-                (((Component) this).animation as Animation).Play(standAnim);
-                (((Component) this).animation as Animation).CrossFade(walkAnim, 1f);
+                animation.Play(standAnim);
+                animation.CrossFade(walkAnim, 1f);
                 Walking = true;
                 lastSpeed = 0;
                 Standing = false;
                 walkingTme = UnityEngine.Random.Range(walkingMinMax[0], walkingMinMax[1]);
                 currentSpeedTme = 0;
             }
-            if (!Walking && !(((Component) this).animation as Animation).IsPlaying(currentClip) && !(currentSpeed > 0))
+            if (!Walking && !animation.IsPlaying(currentClip) && !(currentSpeed > 0))
             {
                 // Random.Range with int bounds excludes the upper end, so any Anims entry can be
                 // picked; an empty Anims throws.
                 currentClip = Anims[UnityEngine.Random.Range(0, Anims.Length)];
-                (((Component) this).animation as Animation).Play(currentClip);
+                animation.Play(currentClip);
             }
         }
     }
@@ -395,12 +395,12 @@ public class ReemenBrain : MonoBehaviour
     {
         if (!Avoiding && Walking)
         {
-            if (Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist, layerMask) || Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(-raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist, layerMask) || Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist, layerMask))
+            if (Physics.Raycast(transform.TransformPoint(new Vector3(raySpread, rayHeight, 0)), transform.TransformDirection(Vector3.forward), avoidDist, layerMask) || Physics.Raycast(transform.TransformPoint(new Vector3(-raySpread, rayHeight, 0)), transform.TransformDirection(Vector3.forward), avoidDist, layerMask) || Physics.Raycast(transform.TransformPoint(new Vector3(0, rayHeight, 0)), transform.TransformDirection(Vector3.forward), avoidDist, layerMask))
             {
                 // Turns away from a side wall within 4 units, otherwise picks a side at random.
-                if (Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.right), 4f, layerMask))
+                if (Physics.Raycast(transform.TransformPoint(new Vector3(0, rayHeight, 0)), transform.TransformDirection(Vector3.right), 4f, layerMask))
                     avoidRight = false;
-                else if (Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(-Vector3.right), 4f, layerMask))
+                else if (Physics.Raycast(transform.TransformPoint(new Vector3(0, rayHeight, 0)), transform.TransformDirection(-Vector3.right), 4f, layerMask))
                     avoidRight = true;
                 else if (!(UnityEngine.Random.value <= 0.5f))
                     avoidRight = true;
@@ -409,12 +409,12 @@ public class ReemenBrain : MonoBehaviour
                 Avoiding = true;
             }
         }
-        else if (Avoiding && Walking && !Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask) && !Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(-raySpread, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask) && !Physics.Raycast(((Component) this).transform.TransformPoint(new Vector3(0, rayHeight, 0)), ((Component) this).transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask))
+        else if (Avoiding && Walking && !Physics.Raycast(transform.TransformPoint(new Vector3(raySpread, rayHeight, 0)), transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask) && !Physics.Raycast(transform.TransformPoint(new Vector3(-raySpread, rayHeight, 0)), transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask) && !Physics.Raycast(transform.TransformPoint(new Vector3(0, rayHeight, 0)), transform.TransformDirection(Vector3.forward), avoidDist + 2, layerMask))
         {
             Avoiding = false;
             // Takes the current facing as the target so rotating does not swing back toward the
             // obstacle.
-            rotAngle = ((Component) this).transform.rotation.eulerAngles;
+            rotAngle = transform.rotation.eulerAngles;
         }
     }
 

@@ -20,12 +20,12 @@ public class ReemenToxin : MonoBehaviour
     public virtual void Start()
     {
         // Raises the cloud slightly above the spawn point.
-        float n = (((Component) this).transform.position.y + 0.52532f);
-        Vector3 pos = ((Component) this).transform.position;
+        float n = (transform.position.y + 0.52532f);
+        Vector3 pos = transform.position;
         pos.y = n;
-        ((Component) this).transform.position = pos;
+        transform.position = pos;
         Tme = Time.time;
-        col = ((Component) this).collider as SphereCollider;
+        col = collider as SphereCollider;
         col.radius = 1;
     }
 
@@ -34,7 +34,7 @@ public class ReemenToxin : MonoBehaviour
         // The cloud's reach grows smoothly from 1 to 9 units over about three seconds (0.33 per
         // second); the player poisons every frame while inside it.
         toxDist = Mathf.SmoothStep(1f, 9f, (Time.time - Tme) * 0.33f);
-        if (!(Vector3.Distance(Player.position, ((Component) this).transform.position) > toxDist)) ((Component) Player).SendMessage("Poisoned", SendMessageOptions.DontRequireReceiver);
+        if (!(Vector3.Distance(Player.position, transform.position) > toxDist)) Player.SendMessage("Poisoned", SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void Main()

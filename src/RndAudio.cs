@@ -39,7 +39,7 @@ public class RndAudio : MonoBehaviour
 
     public virtual void Start()
     {
-        Opts = ((Component) GameObject.FindWithTag("GameController").GetComponent(typeof(GameOptions))) as GameOptions;
+        Opts = GameObject.FindWithTag("GameController").GetComponent(typeof(GameOptions)) as GameOptions;
         SetVolume();
         StrtTme = Time.time;
         aud[cAud].clip = Clips[UnityEngine.Random.Range(0, Clips.Length)];

@@ -19,14 +19,14 @@ public class VolSet : MonoBehaviour
     public virtual void Start()
     {
         // Needs an object tagged GameController with GameOptions, otherwise this throws.
-        Opts = ((Component) GameObject.FindWithTag("GameController").GetComponent(typeof(GameOptions))) as GameOptions;
+        Opts = GameObject.FindWithTag("GameController").GetComponent(typeof(GameOptions)) as GameOptions;
         SetVolume();
         StrtTme = Time.time;
     }
 
     public virtual void SetVolume()
     {
-        ((Component) this).audio.volume = Opts.Vol;
+        audio.volume = Opts.Vol;
     }
 
     public virtual void FadeOut()
@@ -38,9 +38,9 @@ public class VolSet : MonoBehaviour
     {
         if (Fade)
         {
-            ((Component) this).audio.volume = Mathf.Lerp(0, Opts.Vol, Time.time - StrtTme);
+            audio.volume = Mathf.Lerp(0, Opts.Vol, Time.time - StrtTme);
             if (!(EndTme <= 0))
-            ((Component) this).audio.volume = Mathf.Lerp(Opts.Vol, 0, Time.time - EndTme);
+            audio.volume = Mathf.Lerp(Opts.Vol, 0, Time.time - EndTme);
         }
     }
 
