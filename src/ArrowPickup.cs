@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -38,7 +37,7 @@ public class ArrowPickup : MonoBehaviour
         if (Equip.Ammo[0] + Equip.Ammo[1] + Equip.Ammo[2] + Amount <= Equip.ArrowMax)
         {
             Equip.ArrowPickedUp(new int[]{Type, Amount});
-            Equip.AddMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("+", Amount.ToString()), collectMessage), Time.time);
+            Equip.AddMessage("+" + Amount.ToString() + collectMessage, Time.time);
             // Knocks the parent body away from the pickup point when it has a rigidbody, such as a
             // ragdoll carrying the arrow.
             if (transform.parent)
@@ -57,7 +56,7 @@ public class ArrowPickup : MonoBehaviour
             if (Equip.Ammo[0] + Equip.Ammo[1] + Equip.Ammo[2] < Equip.ArrowMax)
             {
                 Amount -= Equip.ArrowMax - (Equip.Ammo[0] + Equip.Ammo[1] + Equip.Ammo[2]);
-                Equip.AddMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("+", (Equip.ArrowMax - (Equip.Ammo[0] + Equip.Ammo[1] + Equip.Ammo[2])).ToString()), collectMessage), Time.time);
+                Equip.AddMessage("+" + (Equip.ArrowMax - (Equip.Ammo[0] + Equip.Ammo[1] + Equip.Ammo[2])).ToString() + collectMessage, Time.time);
                 Equip.ArrowPickedUp(new int[]{Type, Equip.ArrowMax - (Equip.Ammo[0] + Equip.Ammo[1] + Equip.Ammo[2])});
             }
             else

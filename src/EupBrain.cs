@@ -1,8 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using System.Collections;
-using UnityScript.Lang;
 
 /// <summary>
 /// Wandering animal. Walking covers both walking and running; Avoiding replaces random turning
@@ -182,12 +179,7 @@ public class EupBrain : MonoBehaviour
     /// </summary>
     public virtual void BeenHit(float damage)
     {
-        object hitEntry = this.hitArrows[(this.hitArrows.length - 1)];
-        if(!(hitEntry is Transform[]))
-        {
-            hitEntry = RuntimeServices.Coerce(hitEntry, typeof(Transform[]));
-        }
-        Transform[] lastHit = ((Transform[])(hitEntry));
+        Transform[] lastHit = ((Transform[])(this.hitArrows[(this.hitArrows.length - 1)]));
         bool found = false;
         int times = 0;
         string[] hitNames = this.multiHit;
@@ -243,22 +235,12 @@ public class EupBrain : MonoBehaviour
     /// </summary>
     public virtual void Die()
     {
+        foreach (Transform[] TheArrow in this.hitArrows)
         {
-            IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(this.hitArrows);
-            while (enumerator.MoveNext())
+            // Arrows that no longer exist test false and are skipped.
+            if(TheArrow[0])
             {
-                object item = enumerator.Current;
-                if(!(item is Transform[]))
-                {
-                    item = RuntimeServices.Coerce(item, typeof(Transform[]));
-                }
-                Transform[] TheArrow = ((Transform[])(item));
-                // Arrows that no longer exist test false and are skipped.
-                if(TheArrow[0])
-                {
-                    TheArrow[0].parent = null;
-                    UnityRuntimeServices.Update(enumerator, TheArrow);
-                }
+                TheArrow[0].parent = null;
             }
         }
         Transform RagClone = ((Transform)(UnityEngine.Object.Instantiate(this.Rag, this.transform.position, this.transform.rotation)));
@@ -270,28 +252,17 @@ public class EupBrain : MonoBehaviour
         {
             gibs[i].transform.position = oGGibs[i].transform.position;
             gibs[i].transform.localRotation = oGGibs[i].transform.localRotation;
+            foreach (Transform[] TheArrow in this.hitArrows)
             {
-                IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(this.hitArrows);
-                while (enumerator2.MoveNext())
+                // An arrow follows the ragdoll bone named like the part it hit.
+                if((TheArrow[1]).name == (gibs[i].transform).name && TheArrow[0])
                 {
-                    object item2 = enumerator2.Current;
-                    if(!(item2 is Transform[]))
+                    TheArrow[0].parent = gibs[i].transform;
+                    // Only the bone holding the last hitArrows entry gets the impulse, and
+                    // only if it has a Rigidbody.
+                    if(gibs[i].rigidbody && TheArrow == this.hitArrows[(this.hitArrows.length - 1)])
                     {
-                        item2 = RuntimeServices.Coerce(item2, typeof(Transform[]));
-                    }
-                    Transform[] TheArrow2 = ((Transform[])(item2));
-                    // An arrow follows the ragdoll bone named like the part it hit.
-                    if((TheArrow2[1]).name == (gibs[i].transform).name && TheArrow2[0])
-                    {
-                        TheArrow2[0].parent = gibs[i].transform;
-                        UnityRuntimeServices.Update(enumerator2, TheArrow2);
-                        // Only the bone holding the last hitArrows entry gets the impulse, and
-                        // only if it has a Rigidbody.
-                        if(gibs[i].rigidbody && RuntimeServices.EqualityOperator(TheArrow2, this.hitArrows[(this.hitArrows.length - 1)]))
-                        {
-                            gibs[i].rigidbody.AddForceAtPosition(this.endVelocity, TheArrow2[0].position, ForceMode.Impulse);
-                            UnityRuntimeServices.Update(enumerator2, TheArrow2);
-                        }
+                        gibs[i].rigidbody.AddForceAtPosition(this.endVelocity, TheArrow[0].position, ForceMode.Impulse);
                     }
                 }
             }

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -846,7 +845,7 @@ public class MenuScript : MonoBehaviour
 				{
 					GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 					GUILayout.FlexibleSpace();
-					GUILayout.Label(RuntimeServices.op_Addition(this.pKeyNames[tempCursor], ":"), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
+					GUILayout.Label(this.pKeyNames[tempCursor] + ":", this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 					// While one binding is waiting for a key, its button shows an empty box and
 					// every other binding is drawn as a plain label, so only one capture runs at a
 					// time.
@@ -888,7 +887,7 @@ public class MenuScript : MonoBehaviour
 				GUILayout.Label("Mouse Sensitivity", this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 				// The percentage is relative to the slider maximum of 15. For example, 9 shows as
 				// 60%.
-				GUILayout.Label(RuntimeServices.op_Addition(Mathf.Floor(this.MouseSensitivity / 15 * 100).ToString(), "%"), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
+				GUILayout.Label(Mathf.Floor(this.MouseSensitivity / 15 * 100).ToString() + "%", this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 				this.MouseSensitivity = GUILayout.HorizontalSlider(this.MouseSensitivity, 0.15f, 15f, this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 				GUILayout.EndVertical();
 				GUILayout.FlexibleSpace();
@@ -1088,7 +1087,7 @@ public class MenuScript : MonoBehaviour
 
 		GUILayout.BeginArea(new Rect(backWin.x + backWin.width * 0.01f, backWin.y + backWin.height * 0.02f, backWin.width * 0.5f, backWin.height - backWin.height * 0.03f));
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Satchel  ", this.hud.Equip.CurrentLoad.ToString()), "/"), this.hud.Equip.Capacity.ToString()), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
+		GUILayout.Label("Satchel  " + this.hud.Equip.CurrentLoad.ToString() + "/" + this.hud.Equip.Capacity.ToString(), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 		int itemCursor = 0;
 		int[] items = this.hud.Equip.Items;
 		int itemsLen = ((Array)items).Length;
@@ -1098,7 +1097,7 @@ public class MenuScript : MonoBehaviour
 			int count = items[itemCursor];
 			
 			GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-			string typeName = (string)RuntimeServices.Coerce(this.hud.Equip.TypeNames[itemCursor][0], typeof(string));
+			string typeName = (string)this.hud.Equip.TypeNames[itemCursor][0];
 			
 			// Items with a count of zero cannot be selected for discard.
 			if (GUILayout.Button(typeName, this.hud.HUDskin.button, new GUILayoutOption[0]) && count > 0)
@@ -1117,7 +1116,7 @@ public class MenuScript : MonoBehaviour
 		GUILayout.EndArea();
 		GUILayout.BeginArea(new Rect(backWin.x + backWin.width * 0.51f, backWin.y + backWin.height * 0.51f, backWin.width * 0.48f, backWin.height * 0.48f));
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.Label(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Quiver  ", (this.hud.Equip.Ammo[0] + this.hud.Equip.Ammo[1] + this.hud.Equip.Ammo[2]).ToString()), "/"), this.hud.Equip.ArrowMax.ToString()), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
+		GUILayout.Label("Quiver  " + (this.hud.Equip.Ammo[0] + this.hud.Equip.Ammo[1] + this.hud.Equip.Ammo[2]).ToString() + "/" + this.hud.Equip.ArrowMax.ToString(), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 		int ammo = 0;
 		int ammoCursor = 0;
 		int[] ammoList = this.hud.Equip.Ammo;
@@ -1160,7 +1159,7 @@ public class MenuScript : MonoBehaviour
 			// MS is the free room in the quiver: ArrowMax minus the arrows already held across all
 			// three types. It bounds every slider below.
 			int MS = this.hud.Equip.ArrowMax - (this.hud.Equip.Ammo[0] + this.hud.Equip.Ammo[1] + this.hud.Equip.Ammo[2]);
-			GUILayout.Label(RuntimeServices.op_Addition("Stick:  ", this.NewArrows[0].ToString()), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
+			GUILayout.Label("Stick:  " + this.NewArrows[0].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
 			float newInc = GUILayout.HorizontalSlider(this.NewArrows[0], (float)0, (float)Mathf.Clamp(this.hud.Equip.Items[0], 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			
 			if (Mathf.Floor(newInc) != this.NewArrows[0])
@@ -1217,7 +1216,7 @@ public class MenuScript : MonoBehaviour
 				_val = this.hud.Equip.Items[1] + this.hud.Equip.Items[4];
 			}
 
-			GUILayout.Label(RuntimeServices.op_Addition("Wood:  ", this.NewArrows[1].ToString()), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
+			GUILayout.Label("Wood:  " + this.NewArrows[1].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
 			float _newInc = GUILayout.HorizontalSlider(this.NewArrows[1], (float)0, (float)Mathf.Clamp(_val, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			if (Mathf.Floor(_newInc) != this.NewArrows[1])
 			{
@@ -1251,7 +1250,7 @@ public class MenuScript : MonoBehaviour
 
 			this.NewArrows[1] = (int)Mathf.Floor(_newInc);
 			GUILayout.FlexibleSpace();
-			GUILayout.Label(RuntimeServices.op_Addition("Metal:  ", this.NewArrows[2].ToString()), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
+			GUILayout.Label("Metal:  " + this.NewArrows[2].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
 			int __val = 0;
 			// A metal arrow needs one Items[2] and one Items[3], so the slider maximum is the
 			// smaller of the two.
@@ -1343,9 +1342,9 @@ public class MenuScript : MonoBehaviour
 		}
 		else
 		{
-			string type = (string)RuntimeServices.Coerce(this.hud.Equip.TypeNames[(int)this.InvDropItem][0], typeof(string));
+			string type = (string)this.hud.Equip.TypeNames[(int)this.InvDropItem][0];
 			
-			GUILayout.Label(RuntimeServices.op_Addition("Discard ", type), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
+			GUILayout.Label("Discard " + type, this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
 			GUILayout.Label(this.InvDropAmount.ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
 			// The maximum is the current count of the chosen item, so Discard can never take the
 			// count below zero.

@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class ReemenBrain : MonoBehaviour
@@ -153,10 +151,8 @@ public class ReemenBrain : MonoBehaviour
         toxScript.Player = Player;
         // Uses the most recently added arrow pair, so ArrowAdd must arrive before BeenHit; Arrow
         // sends ArrowAdd, ArrowVel, then BeenHit in that order. An empty list here throws.
-        object entry = hitArrows[hitArrows.length - 1];
-        if (!(entry is Transform[])) entry = (Transform[]) RuntimeServices.Coerce(entry, typeof(Transform[]));
         // Each pair holds the stuck arrow at index 0 and the body part it hit at index 1.
-        Transform[] last = (Transform[]) entry;
+        Transform[] last = (Transform[]) hitArrows[hitArrows.length - 1];
         bool hit = false;
         int key = 0;
         {
@@ -229,7 +225,7 @@ public class ReemenBrain : MonoBehaviour
                     pair[0].parent = Parts[n].transform;
                     // Only the last arrow's part gets the arrow's velocity as an impulse, so the
                     // killing shot pushes the ragdoll.
-                    if (Parts[n].rigidbody && RuntimeServices.EqualityOperator(pair, hitArrows[hitArrows.length - 1]))
+                    if (Parts[n].rigidbody && pair == hitArrows[hitArrows.length - 1])
                     {
                         Parts[n].rigidbody.AddForceAtPosition(endVelocity, pair[0].position, ForceMode.Impulse);
                     }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's script runtime (UnityScript.Lang), which can't be had here: the dynamic
-// Array that the scripts keep lists in, and the enumerator helpers that compiled scripts call.
+// Array that the scripts keep lists in.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -25,7 +25,7 @@ namespace UnityScript.Lang
 
         public IEnumerator GetEnumerator() => new Enumerator(items);
 
-        /// <summary>Walks the list and lets UnityRuntimeServices.Update replace the current item.</summary>
+        /// <summary>Walks the list by index.</summary>
         internal class Enumerator : IEnumerator
         {
             readonly List<object> items;
@@ -34,18 +34,6 @@ namespace UnityScript.Lang
             public object Current => items[index];
             public bool MoveNext() => ++index < items.Count;
             public void Reset() => index = -1;
-            public void Set(object value) => items[index] = value;
-        }
-    }
-
-    public static class UnityRuntimeServices
-    {
-        public static IEnumerator GetEnumerator(object collection) => ((IEnumerable)collection).GetEnumerator();
-
-        /// <summary>Writes the loop variable back into the list being walked.</summary>
-        public static void Update(IEnumerator enumerator, object value)
-        {
-            if (enumerator is Array.Enumerator e) e.Set(value);
         }
     }
 }
