@@ -383,17 +383,13 @@ public class MenuScript : MonoBehaviour
 	/// </summary>
 	public virtual int[] copyList(int[] from)
 	{
-		int[] newList = new int[((Array)from).Length];
+		int[] newList = new int[from.Length];
 		int i = 0;
-		int[] data = from;
-		int curs = 0;
-		int len = ((Array)data).Length;
 		
-		while (curs < len)
+		while (i < from.Length)
 		{
 			newList[i] = from[i];
 			i++;
-			curs += 1;
 		}
 		
 		return newList;
@@ -405,12 +401,12 @@ public class MenuScript : MonoBehaviour
 	public virtual void SetRects()
 	{
 		int halfWidth = Screen.width / 2;
-		this.TOCwindow = new Rect((float)(halfWidth - 64), (float)0, (float)128, (float)Screen.height);
-		this.TOCButtonsRect = new Rect((float)(halfWidth - 192), (float)0, (float)384, (float)Screen.height);
+		this.TOCwindow = new Rect(halfWidth - 64, 0, 128, Screen.height);
+		this.TOCButtonsRect = new Rect(halfWidth - 192, 0, 384, Screen.height);
 		this.InvBackWin = new Rect(Screen.width * 0.1f, Screen.height * 0.1f, Screen.width - Screen.width * 0.2f, Screen.height - Screen.height * 0.2f);
 		this.InvForeWin = new Rect(Screen.width * 0.5f, Screen.height * 0.015f, Screen.width * 0.5f, Screen.height * 0.47f);
-		this.OptsTabRect = new Rect((float)0, Screen.height * 0.01f, (float)Screen.width, (float)64);
-		this.OptsRect = new Rect(Screen.width * 0.02f, (float)74 + Screen.height * 0.02f, Screen.width * 0.96f, (Screen.height * 0.96f) - (float)74);
+		this.OptsTabRect = new Rect(0, Screen.height * 0.01f, Screen.width, 64);
+		this.OptsRect = new Rect(Screen.width * 0.02f, 74 + Screen.height * 0.02f, Screen.width * 0.96f, (Screen.height * 0.96f) - 74);
 	}
 
 	/// <summary>
@@ -422,16 +418,14 @@ public class MenuScript : MonoBehaviour
 		KeyCode foundKey = KeyCode.Escape;
 		KeyCode key;
 		int keyCursor = 0;
-		KeyCode[] keys = this.keyCodes;
-		int keysLen = ((Array)keys).Length;
 		
-		while (keyCursor < keysLen)
+		while (keyCursor < this.keyCodes.Length)
 		{
-			key = keys[keyCursor];
+			key = this.keyCodes[keyCursor];
 			
 			if (Input.GetKeyDown(key) && key != KeyCode.Alpha1 && key != KeyCode.Alpha2 && key != KeyCode.Alpha3)
 			{
-				foundKey = keys[keyCursor];
+				foundKey = key;
 				break;
 			}
 			
@@ -446,22 +440,18 @@ public class MenuScript : MonoBehaviour
 	/// </summary>
 	public virtual int SearchKeyCode(KeyCode Key)
 	{
-		int codeCursor = 0;
 		KeyCode Code;
 		int keyCodeCursor = 0;
-		KeyCode[] keyCodes = this.keyCodes;
-		int keyCodesLen = ((Array)keyCodes).Length;
 		
-		while (keyCodeCursor < keyCodesLen)
+		while (keyCodeCursor < this.keyCodes.Length)
 		{
-			Code = keyCodes[keyCodeCursor];
+			Code = this.keyCodes[keyCodeCursor];
 			
 			if (Code == Key)
 			{
-				return codeCursor;
+				return keyCodeCursor;
 			}
 			
-			codeCursor += 1;
 			keyCodeCursor += 1;
 		}
 		
@@ -598,13 +588,13 @@ public class MenuScript : MonoBehaviour
 		
 		if (this.TOCActive)
 		{
-			tocWin.y = Mathf.SmoothStep((float)(-Screen.height), (float)0, (Time.time - this.TOCStime) / this.AnimLength);
-			buttonsWin.y = Mathf.SmoothStep((float)Screen.height, (float)0, (Time.time - this.TOCStime) / this.AnimLength);
+			tocWin.y = Mathf.SmoothStep(-Screen.height, 0, (Time.time - this.TOCStime) / this.AnimLength);
+			buttonsWin.y = Mathf.SmoothStep(Screen.height, 0, (Time.time - this.TOCStime) / this.AnimLength);
 		}
 		else
 		{
-			tocWin.y = Mathf.SmoothStep((float)0, (float)(-Screen.height), (Time.time - this.TOCEtime) / this.AnimLength);
-			buttonsWin.y = Mathf.SmoothStep((float)0, (float)Screen.height, (Time.time - this.TOCEtime) / this.AnimLength);
+			tocWin.y = Mathf.SmoothStep(0, -Screen.height, (Time.time - this.TOCEtime) / this.AnimLength);
+			buttonsWin.y = Mathf.SmoothStep(0, Screen.height, (Time.time - this.TOCEtime) / this.AnimLength);
 		}
 		
 		GUI.Box(tocWin, string.Empty, this.menuSkin.window);
@@ -615,14 +605,14 @@ public class MenuScript : MonoBehaviour
 		
 		if (this.TOCActive)
 		{
-			float dimTime = Mathf.SmoothStep((float)0, 0.5f, (Time.time - this.TOCStime) / this.AnimLength);
+			float dimTime = Mathf.SmoothStep(0, 0.5f, (Time.time - this.TOCStime) / this.AnimLength);
 			Color col = GUI.color;
 			col.a = dimTime;
 			GUI.color = col;
 		}
 		else
 		{
-			float dimTime = Mathf.SmoothStep(0.5f, (float)0, (Time.time - this.TOCEtime) / this.AnimLength);
+			float dimTime = Mathf.SmoothStep(0.5f, 0, (Time.time - this.TOCEtime) / this.AnimLength);
 			Color col = GUI.color;
 			col.a = dimTime;
 			GUI.color = col;
@@ -630,9 +620,9 @@ public class MenuScript : MonoBehaviour
 		
 		// The strip width is a fixed fraction of screen height, so the texture keeps its
 		// proportions at any resolution.
-		GUI.DrawTexture(new Rect((float)0, (float)0, Mathf.Floor(Screen.height * 0.12109375f), (float)Screen.height), this.TitleTex, ScaleMode.StretchToFill, true);
+		GUI.DrawTexture(new Rect(0, 0, Mathf.Floor(Screen.height * 0.12109375f), Screen.height), this.TitleTex, ScaleMode.StretchToFill, true);
 		
-		GUI.DrawTexture(new Rect(Screen.width - Mathf.Floor(Screen.height * 0.12109375f), (float)0, Mathf.Floor(Screen.height * 0.12109375f), (float)Screen.height), this.VersionTex, ScaleMode.StretchToFill, true);
+		GUI.DrawTexture(new Rect(Screen.width - Mathf.Floor(Screen.height * 0.12109375f), 0, Mathf.Floor(Screen.height * 0.12109375f), Screen.height), this.VersionTex, ScaleMode.StretchToFill, true);
 		
 		Color tempColor = GUI.color;
 		tempColor.a = oldOpacity;
@@ -651,19 +641,19 @@ public class MenuScript : MonoBehaviour
 				this.ActivateMenu("Inventory");
 			}
 
-			GUILayout.Space((float)32);
+			GUILayout.Space(32);
 			if (GUILayout.Button("Continue", this.menuSkin.button, new GUILayoutOption[0]))
 			{
 				this.Deactivate();
 			}
 
-			GUILayout.Space((float)32);
+			GUILayout.Space(32);
 			if (GUILayout.Button("Options", this.menuSkin.button, new GUILayoutOption[0]))
 			{
 				this.ActivateMenu("Options");
 			}
 
-			GUILayout.Space((float)32);
+			GUILayout.Space(32);
 			if (GUILayout.Button("Leave", this.menuSkin.button, new GUILayoutOption[0]))
 			{
 				Application.Quit();
@@ -677,11 +667,11 @@ public class MenuScript : MonoBehaviour
 			GUILayout.BeginVertical(new GUILayoutOption[0]);
 			GUILayout.FlexibleSpace();
 			GUILayout.Label("Inventory", this.menuSkin.button, new GUILayoutOption[0]);
-			GUILayout.Space((float)32);
+			GUILayout.Space(32);
 			GUILayout.Label("Continue", this.menuSkin.button, new GUILayoutOption[0]);
-			GUILayout.Space((float)32);
+			GUILayout.Space(32);
 			GUILayout.Label("Options", this.menuSkin.button, new GUILayoutOption[0]);
-			GUILayout.Space((float)32);
+			GUILayout.Space(32);
 			GUILayout.Label("Leave", this.menuSkin.button, new GUILayoutOption[0]);
 			GUILayout.FlexibleSpace();
 			GUILayout.EndVertical();
@@ -697,13 +687,13 @@ public class MenuScript : MonoBehaviour
 		
 		if (this.OptsActive)
 		{
-			zero.x = Mathf.SmoothStep((float)(-Screen.width), this.OptsTabRect.x, (Time.time - this.OptsStime) / this.AnimLength);
-			optionRegion.y = Mathf.SmoothStep((float)Screen.height, this.OptsRect.y, (Time.time - this.OptsStime) / this.AnimLength);
+			zero.x = Mathf.SmoothStep(-Screen.width, this.OptsTabRect.x, (Time.time - this.OptsStime) / this.AnimLength);
+			optionRegion.y = Mathf.SmoothStep(Screen.height, this.OptsRect.y, (Time.time - this.OptsStime) / this.AnimLength);
 		}
 		else
 		{
-			zero.x = Mathf.SmoothStep(this.OptsTabRect.x, (float)Screen.width, (Time.time - this.OptsEtime) / this.AnimLength);
-			optionRegion.y = Mathf.SmoothStep(this.OptsRect.y, (float)Screen.height, (Time.time - this.OptsEtime) / this.AnimLength);
+			zero.x = Mathf.SmoothStep(this.OptsTabRect.x, Screen.width, (Time.time - this.OptsEtime) / this.AnimLength);
+			optionRegion.y = Mathf.SmoothStep(this.OptsRect.y, Screen.height, (Time.time - this.OptsEtime) / this.AnimLength);
 		}
 		
 		GUI.Box(zero, string.Empty, this.hud.HUDskin.customStyles[6]);
@@ -725,7 +715,7 @@ public class MenuScript : MonoBehaviour
 			{
 				GUILayout.Label("Ambient Volume", this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 				// Ambient volume is applied live while dragging; Cancel restores OptsOldVol.
-				float tempVol = GUILayout.HorizontalSlider(this.Opts.Vol, (float)0, 1.0F, this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+				float tempVol = GUILayout.HorizontalSlider(this.Opts.Vol, 0, 1.0F, this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 				if (tempVol != this.Opts.Vol)
 				{
 					this.Opts.Vol = tempVol;
@@ -734,7 +724,7 @@ public class MenuScript : MonoBehaviour
 
 				GUILayout.FlexibleSpace();
 				GUILayout.Label("SFX Volume", this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
-				this.Opts.SFXvol = GUILayout.HorizontalSlider(this.Opts.SFXvol, (float)0, 1.0F, this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+				this.Opts.SFXvol = GUILayout.HorizontalSlider(this.Opts.SFXvol, 0, 1.0F, this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			}
 			else
 			{
@@ -838,10 +828,7 @@ public class MenuScript : MonoBehaviour
 				int tempCursor = 0;
 				GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 				GUILayout.BeginVertical(new GUILayoutOption[0]);
-				int TK = 0;
-				int[] _PlayerKeys = this.PlayerKeys;
-				int _len = ((Array)_PlayerKeys).Length;
-				while (TK < _len)
+				while (tempCursor < this.PlayerKeys.Length)
 				{
 					GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 					GUILayout.FlexibleSpace();
@@ -853,19 +840,19 @@ public class MenuScript : MonoBehaviour
 					{
 						if (this.ActiveControl < 0)
 						{
-							if (GUILayout.Button(this.keyStrings[_PlayerKeys[TK]], this.menuSkin.customStyles[0], new GUILayoutOption[] { GUILayout.MinWidth((float)128) }))
+							if (GUILayout.Button(this.keyStrings[this.PlayerKeys[tempCursor]], this.menuSkin.customStyles[0], new GUILayoutOption[] { GUILayout.MinWidth(128) }))
 							{
 								this.ActiveControl = tempCursor;
 							}
 						}
 						else
 						{
-							GUILayout.Box(string.Empty, this.hud.HUDskin.customStyles[4], new GUILayoutOption[] { GUILayout.MinWidth((float)128) });
+							GUILayout.Box(string.Empty, this.hud.HUDskin.customStyles[4], new GUILayoutOption[] { GUILayout.MinWidth(128) });
 						}
 					}
 					else
 					{
-						GUILayout.Label(this.keyStrings[_PlayerKeys[TK]], this.menuSkin.customStyles[0], new GUILayoutOption[] { GUILayout.MinWidth((float)128) });
+						GUILayout.Label(this.keyStrings[this.PlayerKeys[tempCursor]], this.menuSkin.customStyles[0], new GUILayoutOption[] { GUILayout.MinWidth(128) });
 					}
 
 					GUILayout.FlexibleSpace();
@@ -879,7 +866,6 @@ public class MenuScript : MonoBehaviour
 					}
 
 					tempCursor += 1;
-					TK += 1;
 				}
 
 				GUILayout.FlexibleSpace();
@@ -932,30 +918,26 @@ public class MenuScript : MonoBehaviour
 			// no key was found, so Escape cannot be bound.
 			if (this.ActiveControl >= 0)
 			{
-				KeyCode _SearchKey = this.SearchKey();
-				if (_SearchKey != KeyCode.Escape)
+				KeyCode pressedKey = this.SearchKey();
+				if (pressedKey != KeyCode.Escape)
 				{
-					int _SearchKeyCode = this.SearchKeyCode(_SearchKey);
+					int keyIndex = this.SearchKeyCode(pressedKey);
 					int tempCursor = 0;
-					int PK = 0;
-					int[] _PlayerKeys = this.PlayerKeys;
-					int _len = ((Array)_PlayerKeys).Length;
-					while (PK < _len)
+					while (tempCursor < this.PlayerKeys.Length)
 					{
 						// A key already bound to another action is rejected, and capture stays
 						// active until a free key is pressed.
-						if (_PlayerKeys[PK] == _SearchKeyCode && tempCursor != this.ActiveControl)
+						if (this.PlayerKeys[tempCursor] == keyIndex && tempCursor != this.ActiveControl)
 						{
-							_SearchKeyCode = -1;
+							keyIndex = -1;
 							break;
 						}
 						tempCursor += 1;
-						PK += 1;
 					}
 
-					if (_SearchKeyCode >= 0)
+					if (keyIndex >= 0)
 					{
-						this.PlayerKeys[this.ActiveControl] = _SearchKeyCode;
+						this.PlayerKeys[this.ActiveControl] = keyIndex;
 						this.ActiveControl = -1;
 					}
 				}
@@ -1057,7 +1039,7 @@ public class MenuScript : MonoBehaviour
 		// frame so the layout follows the new screen size.
 		if (!(Time.time - this.OptsFadeTime > 2.0F))
 		{
-			((LevelInfo)this.hud.Equip.GetComponent(typeof(LevelInfo))).Fade(true, this.OptsFadeTime, (float)0);
+			((LevelInfo)this.hud.Equip.GetComponent(typeof(LevelInfo))).Fade(true, this.OptsFadeTime, 0);
 			this.transform.BroadcastMessage("SetRects", SendMessageOptions.DontRequireReceiver);
 		}
 	}
@@ -1070,17 +1052,17 @@ public class MenuScript : MonoBehaviour
 		
 		if (this.InvActive)
 		{
-			backWin.x = Mathf.SmoothStep((float)Screen.width, this.InvBackWin.x, (Time.time - this.InvStime) / this.AnimLength);
+			backWin.x = Mathf.SmoothStep(Screen.width, this.InvBackWin.x, (Time.time - this.InvStime) / this.AnimLength);
 			foreWin.x = Mathf.SmoothStep(-this.InvForeWin.width, this.InvForeWin.x, (Time.time - this.InvStime) / this.AnimLength);
-			backWin.y = Mathf.SmoothStep((float)(-Screen.height), this.InvBackWin.y, (Time.time - this.InvStime) / this.AnimLength);
-			foreWin.y = Mathf.SmoothStep((float)Screen.height, this.InvForeWin.y, (Time.time - this.InvStime) / this.AnimLength);
+			backWin.y = Mathf.SmoothStep(-Screen.height, this.InvBackWin.y, (Time.time - this.InvStime) / this.AnimLength);
+			foreWin.y = Mathf.SmoothStep(Screen.height, this.InvForeWin.y, (Time.time - this.InvStime) / this.AnimLength);
 		}
 		else
 		{
-			backWin.x = Mathf.SmoothStep(this.InvBackWin.x, (float)Screen.width, (Time.time - this.InvEtime) / this.AnimLength);
+			backWin.x = Mathf.SmoothStep(this.InvBackWin.x, Screen.width, (Time.time - this.InvEtime) / this.AnimLength);
 			foreWin.x = Mathf.SmoothStep(this.InvForeWin.x, -this.InvForeWin.width, (Time.time - this.InvEtime) / this.AnimLength);
-			backWin.y = Mathf.SmoothStep(this.InvBackWin.y, (float)(-Screen.height), (Time.time - this.InvEtime) / this.AnimLength);
-			foreWin.y = Mathf.SmoothStep(this.InvForeWin.y, (float)Screen.height, (Time.time - this.InvEtime) / this.AnimLength);
+			backWin.y = Mathf.SmoothStep(this.InvBackWin.y, -Screen.height, (Time.time - this.InvEtime) / this.AnimLength);
+			foreWin.y = Mathf.SmoothStep(this.InvForeWin.y, Screen.height, (Time.time - this.InvEtime) / this.AnimLength);
 		}
 		
 		GUI.Box(backWin, string.Empty, this.hud.HUDskin.customStyles[0]);
@@ -1089,12 +1071,10 @@ public class MenuScript : MonoBehaviour
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
 		GUILayout.Label("Satchel  " + this.hud.Equip.CurrentLoad.ToString() + "/" + this.hud.Equip.Capacity.ToString(), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 		int itemCursor = 0;
-		int[] items = this.hud.Equip.Items;
-		int itemsLen = ((Array)items).Length;
 		
-		while (itemCursor < itemsLen)
+		while (itemCursor < this.hud.Equip.Items.Length)
 		{
-			int count = items[itemCursor];
+			int count = this.hud.Equip.Items[itemCursor];
 			
 			GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 			string typeName = (string)this.hud.Equip.TypeNames[itemCursor][0];
@@ -1118,13 +1098,10 @@ public class MenuScript : MonoBehaviour
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
 		GUILayout.Label("Quiver  " + (this.hud.Equip.Ammo[0] + this.hud.Equip.Ammo[1] + this.hud.Equip.Ammo[2]).ToString() + "/" + this.hud.Equip.ArrowMax.ToString(), this.hud.HUDskin.customStyles[3], new GUILayoutOption[0]);
 		int ammo = 0;
-		int ammoCursor = 0;
-		int[] ammoList = this.hud.Equip.Ammo;
-		int ammoCount = ((Array)ammoList).Length;
 		
-		while (ammoCursor < ammoCount)
+		while (ammo < this.hud.Equip.Ammo.Length)
 		{
-			int aAmmo = ammoList[ammoCursor];
+			int aAmmo = this.hud.Equip.Ammo[ammo];
 			
 			GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 			if (ammo == 0)
@@ -1143,7 +1120,6 @@ public class MenuScript : MonoBehaviour
 			GUILayout.Label(aAmmo.ToString(), this.hud.HUDskin.button, new GUILayoutOption[0]);
 			GUILayout.EndHorizontal();
 			ammo += 1;
-			ammoCursor += 1;
 		}
 
 		GUILayout.EndVertical();
@@ -1160,7 +1136,7 @@ public class MenuScript : MonoBehaviour
 			// three types. It bounds every slider below.
 			int MS = this.hud.Equip.ArrowMax - (this.hud.Equip.Ammo[0] + this.hud.Equip.Ammo[1] + this.hud.Equip.Ammo[2]);
 			GUILayout.Label("Stick:  " + this.NewArrows[0].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
-			float newInc = GUILayout.HorizontalSlider(this.NewArrows[0], (float)0, (float)Mathf.Clamp(this.hud.Equip.Items[0], 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+			float newInc = GUILayout.HorizontalSlider(this.NewArrows[0], 0, Mathf.Clamp(this.hud.Equip.Items[0], 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			
 			if (Mathf.Floor(newInc) != this.NewArrows[0])
 			{
@@ -1217,7 +1193,7 @@ public class MenuScript : MonoBehaviour
 			}
 
 			GUILayout.Label("Wood:  " + this.NewArrows[1].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
-			float _newInc = GUILayout.HorizontalSlider(this.NewArrows[1], (float)0, (float)Mathf.Clamp(_val, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+			float _newInc = GUILayout.HorizontalSlider(this.NewArrows[1], 0, Mathf.Clamp(_val, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			if (Mathf.Floor(_newInc) != this.NewArrows[1])
 			{
 				if (!(Mathf.Floor(_newInc) + this.NewArrows[0] <= this.hud.Equip.Items[0]) && this.NewArrows[0] > 0)
@@ -1263,7 +1239,7 @@ public class MenuScript : MonoBehaviour
 				__val = this.hud.Equip.Items[3];
 			}
 
-			float __newInc = GUILayout.HorizontalSlider(this.NewArrows[2], (float)0, (float)Mathf.Clamp(__val, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+			float __newInc = GUILayout.HorizontalSlider(this.NewArrows[2], 0, Mathf.Clamp(__val, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			// Unlike the stick and wood sliders, the metal slider only rebalances when the quiver
 			// room MS would be exceeded; it never checks a shared resource, because metal arrows
 			// draw on Items[2] and Items[3], which no other arrow type uses.
@@ -1348,7 +1324,7 @@ public class MenuScript : MonoBehaviour
 			GUILayout.Label(this.InvDropAmount.ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
 			// The maximum is the current count of the chosen item, so Discard can never take the
 			// count below zero.
-			this.InvDropAmount = (int)GUILayout.HorizontalSlider(this.InvDropAmount, (float)0, (float)this.hud.Equip.Items[(int)this.InvDropItem], this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+			this.InvDropAmount = (int)GUILayout.HorizontalSlider(this.InvDropAmount, 0, this.hud.Equip.Items[(int)this.InvDropItem], this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			GUILayout.FlexibleSpace();
 			GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 			
