@@ -204,9 +204,8 @@ public class HUD : MonoBehaviour {
 			
 			// Resets GUI alpha to opaque after the container fade, so the take screen and cursor
 			// start from full alpha and apply their own fade.
-			float ctime = 1.0f;
 			Color tColor = GUI.color;
-			tColor.a = ctime;
+			tColor.a = 1.0f;
 			GUI.color = tColor;
 
 			if (TakeScreenActive || Time.time - TakeScreenEtime <= containerFadeSpeed)
@@ -505,9 +504,8 @@ public class HUD : MonoBehaviour {
 		GUI.EndGroup();
 		
 		
-		float ctime = 1.0f;
 		Color tColor = GUI.color;
-		tColor.a = ctime;
+		tColor.a = 1.0f;
 		GUI.color = tColor;
 	}
 	
@@ -569,9 +567,8 @@ public class HUD : MonoBehaviour {
 		}
 		GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), FTex, ScaleMode.StretchToFill, false);
 
-		float ctime = 1.0f;
 		Color tColor = GUI.color;
-		tColor.a = ctime;
+		tColor.a = 1.0f;
 		GUI.color = tColor;
 	}
 	
@@ -621,9 +618,8 @@ public class HUD : MonoBehaviour {
 		HUDskin.label.alignment = TextAnchor.UpperLeft;
 		
 		
-		float ctime = 1.0f;
 		Color tColor = GUI.color;
-		tColor.a = ctime;
+		tColor.a = 1.0f;
 		GUI.color = tColor;
 	}
 	
@@ -700,9 +696,8 @@ public class HUD : MonoBehaviour {
 		GUI.DrawTexture(new Rect(Screen.width - (Screen.width*0.01f) - 32, 0, 32, Screen.height), HUDskin.customStyles[8].normal.background, ScaleMode.StretchToFill, true);
 
 		
-		float ctime = 1.0f;
 		Color tColor = GUI.color;
-		tColor.a = ctime;
+		tColor.a = 1.0f;
 		GUI.color = tColor;
 	}
 	
@@ -727,9 +722,8 @@ public class HUD : MonoBehaviour {
 		GUILayout.EndArea();
 		
 		
-		float ctime = 1.0f;
 		Color tColor = GUI.color;
-		tColor.a = ctime;
+		tColor.a = 1.0f;
 		GUI.color = tColor;
 	}
 	

@@ -39,9 +39,8 @@ public class LoadLevel : MonoBehaviour {
 		}
 		GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),FTex,ScaleMode.StretchToFill,false);
 		// Resets GUI alpha to 1 so GUI drawn after this is not faded.
-		float alpha2 = 1.0f;
 		Color ncol2=GUI.color;
-		ncol2.a=alpha2;
+		ncol2.a=1.0f;
 		GUI.color=ncol2;
 	}
 	

@@ -47,11 +47,10 @@ public class PlayerEquipment : UnityEngine.MonoBehaviour
     {
         var sum = 0;
         {
-            var items = this.Items;
-            int index = 0, count = items.Length;
+            int index = 0, count = this.Items.Length;
             while(index < count)
             {
-                var amount = items[index];
+                var amount = this.Items[index];
                 sum += amount;
                 ++index;
             }
@@ -75,12 +74,9 @@ public class PlayerEquipment : UnityEngine.MonoBehaviour
     }
     public virtual void ArrowPickedUp(int[] arrowInfo)
     {
-        {
-            int[] ammo = this.Ammo;
-            // arrowInfo[0] is the ammo slot (0 to 2) and arrowInfo[1] is the amount added; a slot
-            // outside that range throws.
-            ammo[arrowInfo[0]] = ammo[arrowInfo[0]]+arrowInfo[1];
-        }
+        // arrowInfo[0] is the ammo slot (0 to 2) and arrowInfo[1] is the amount added; a slot
+        // outside that range throws.
+        this.Ammo[arrowInfo[0]] += arrowInfo[1];
     }
     public virtual void Update()
     {

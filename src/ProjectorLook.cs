@@ -23,9 +23,8 @@ public class ProjectorLook : MonoBehaviour
     {
         Vector3 pos;
         this.transform.position = this.transform.parent.TransformPoint(this.offset);
-        float lowered = this.transform.position.y - this.High;
         pos = this.transform.position;
-        pos.y = lowered;
+        pos.y -= this.High;
         this.transform.position = pos;
         this.transform.LookAt(this.transform.position - Vector3.up, Vector3.up);
     }

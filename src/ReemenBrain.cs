@@ -266,14 +266,13 @@ public class ReemenBrain : MonoBehaviour
     /// </summary>
     public virtual void FixedUpdate()
     {
-        ReemenBrain self = this;
         if (Walking && !paused)
         {
             if (Avoiding)
-                self.avoiding();
+                avoiding();
             else
             {
-                self.rotating();
+                rotating();
                 rotatingTme -= Time.deltaTime;
                 if (!(rotatingTme > 0))
                 {
@@ -313,7 +312,7 @@ public class ReemenBrain : MonoBehaviour
                 currentSpeed = Mathf.Lerp(lastSpeed, WalkSpeed, currentSpeedTme);
                 currentSpeedTme += Time.deltaTime;
             }
-            self.walking();
+            walking();
             walkingTme -= Time.deltaTime;
             // Ends the current phase only once its timer is up and the player is beyond dec; a run
             // drops to a walk, a walk drops to standing.
@@ -345,7 +344,7 @@ public class ReemenBrain : MonoBehaviour
             {
                 currentSpeed = Mathf.Lerp(lastSpeed, 0, currentSpeedTme);
                 currentSpeedTme += Time.deltaTime;
-                self.walking();
+                walking();
             }
             // Running can still be true when set by BeenHit while standing, so a hit also makes it
             // flee.

@@ -20,9 +20,8 @@ public class ReemenToxin : MonoBehaviour
     public virtual void Start()
     {
         // Raises the cloud slightly above the spawn point.
-        float n = (transform.position.y + 0.52532f);
         Vector3 pos = transform.position;
-        pos.y = n;
+        pos.y += 0.52532f;
         transform.position = pos;
         Tme = Time.time;
         col = collider as SphereCollider;

@@ -14,9 +14,8 @@ public class Spawn : UnityEngine.MonoBehaviour
     }
     public virtual void SpawnSomething()
     {
-        var childs = this.GetComponentsInChildren(typeof(UnityEngine.Transform));
+        var children = this.GetComponentsInChildren(typeof(UnityEngine.Transform));
         {
-            var children = childs;
             int i = 0, count = children.Length;
             while(i < count)
             {
@@ -31,22 +30,19 @@ public class Spawn : UnityEngine.MonoBehaviour
                     if(this.Percentages.Length == this.SpawnItems.Length)
                     {
                         var roll = UnityEngine.Random.value;
-                        var total = 0;
                         {
-                            var percentages = this.Percentages;
-                            int j = 0, n = percentages.Length;
+                            int j = 0, n = this.Percentages.Length;
                             while(j < n)
                             {
-                                var percentage = percentages[j];
+                                var percentage = this.Percentages[j];
                                 // Thresholds are checked in order and the first one at or above
                                 // the roll wins, so they act as rising cumulative values, for
                                 // example 0.5 and 0.8 give 50% and 30%.
                                 if(!(roll > percentage))
                                 {
-                                    spawned = ((UnityEngine.Transform)(UnityEngine.Object.Instantiate(this.SpawnItems[total], child.position, UnityEngine.Quaternion.Euler(0f, UnityEngine.Random.Range(-360f, 360f), 0f))));
+                                    spawned = ((UnityEngine.Transform)(UnityEngine.Object.Instantiate(this.SpawnItems[j], child.position, UnityEngine.Quaternion.Euler(0f, UnityEngine.Random.Range(-360f, 360f), 0f))));
                                     break;
                                 }
-                                total++;
                                 ++j;
                             }
                         }
