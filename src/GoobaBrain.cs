@@ -241,11 +241,11 @@ public class GoobaBrain : MonoBehaviour
         // Bones are paired by index: Rag must order its transforms like this object, and this
         // object needs at least as many.
         Component[] gibs = RagClone.GetComponentsInChildren(typeof(Transform));
-        Component[] oGGibs = this.transform.GetComponentsInChildren(typeof(Transform));
+        Component[] ownGibs = this.transform.GetComponentsInChildren(typeof(Transform));
         for(int i = 0; i < gibs.Length; i++)
         {
-            gibs[i].transform.position = oGGibs[i].transform.position;
-            gibs[i].transform.localRotation = oGGibs[i].transform.localRotation;
+            gibs[i].transform.position = ownGibs[i].transform.position;
+            gibs[i].transform.localRotation = ownGibs[i].transform.localRotation;
             foreach (Transform[] TheArrow in this.hitArrows)
             {
                 // An arrow follows the ragdoll bone named like the part it hit.

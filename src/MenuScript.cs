@@ -682,23 +682,23 @@ public class MenuScript : MonoBehaviour
 
 	public virtual void Options()
 	{
-		Rect zero = this.OptsTabRect;
+		Rect tabRect = this.OptsTabRect;
 		Rect optionRegion = this.OptsRect;
 		
 		if (this.OptsActive)
 		{
-			zero.x = Mathf.SmoothStep(-Screen.width, this.OptsTabRect.x, (Time.time - this.OptsStime) / this.AnimLength);
+			tabRect.x = Mathf.SmoothStep(-Screen.width, this.OptsTabRect.x, (Time.time - this.OptsStime) / this.AnimLength);
 			optionRegion.y = Mathf.SmoothStep(Screen.height, this.OptsRect.y, (Time.time - this.OptsStime) / this.AnimLength);
 		}
 		else
 		{
-			zero.x = Mathf.SmoothStep(this.OptsTabRect.x, Screen.width, (Time.time - this.OptsEtime) / this.AnimLength);
+			tabRect.x = Mathf.SmoothStep(this.OptsTabRect.x, Screen.width, (Time.time - this.OptsEtime) / this.AnimLength);
 			optionRegion.y = Mathf.SmoothStep(this.OptsRect.y, Screen.height, (Time.time - this.OptsEtime) / this.AnimLength);
 		}
 		
-		GUI.Box(zero, string.Empty, this.hud.HUDskin.customStyles[6]);
+		GUI.Box(tabRect, string.Empty, this.hud.HUDskin.customStyles[6]);
 
-		GUILayout.BeginArea(zero);
+		GUILayout.BeginArea(tabRect);
 		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 		this.OptsTab = GUILayout.Toolbar(this.OptsTab, this.OptsTabLabels, this.menuSkin.customStyles[1], new GUILayoutOption[0]);
 		GUILayout.EndHorizontal();
@@ -1136,27 +1136,27 @@ public class MenuScript : MonoBehaviour
 			// three types. It bounds every slider below.
 			int MS = this.hud.Equip.ArrowMax - (this.hud.Equip.Ammo[0] + this.hud.Equip.Ammo[1] + this.hud.Equip.Ammo[2]);
 			GUILayout.Label("Stick:  " + this.NewArrows[0].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
-			float newInc = GUILayout.HorizontalSlider(this.NewArrows[0], 0, Mathf.Clamp(this.hud.Equip.Items[0], 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+			float newStickInc = GUILayout.HorizontalSlider(this.NewArrows[0], 0, Mathf.Clamp(this.hud.Equip.Items[0], 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			
-			if (Mathf.Floor(newInc) != this.NewArrows[0])
+			if (Mathf.Floor(newStickInc) != this.NewArrows[0])
 			{
 				// Stick and wood arrows both consume Items[0], so raising the stick count trims
 				// the wood count to the sticks left over. For example, with Items[0]=10, stick=7
 				// and wood=5, wood drops to 3.
-				if (!(Mathf.Floor(newInc) + this.NewArrows[1] <= this.hud.Equip.Items[0]) && this.NewArrows[1] > 0)
+				if (!(Mathf.Floor(newStickInc) + this.NewArrows[1] <= this.hud.Equip.Items[0]) && this.NewArrows[1] > 0)
 				{
-					this.NewArrows[1] = (int)(this.hud.Equip.Items[0] - Mathf.Floor(newInc));
+					this.NewArrows[1] = (int)(this.hud.Equip.Items[0] - Mathf.Floor(newStickInc));
 				}
 
 				// The quiver cannot hold more than MS new arrows in total. The larger of the other
 				// two counts gives way first, and any shortfall below zero is pushed onto the
 				// remaining count.
-				if (!(Mathf.Floor(newInc) + this.NewArrows[1] + this.NewArrows[2] <= MS))
+				if (!(Mathf.Floor(newStickInc) + this.NewArrows[1] + this.NewArrows[2] <= MS))
 				{
 					// For example, with MS=10, stick=6, wood=5 and metal=2, wood becomes 10-2-6=2.
 					if (this.NewArrows[1] > this.NewArrows[2])
 					{
-						this.NewArrows[1] = (int)(MS - this.NewArrows[2] - Mathf.Floor(newInc));
+						this.NewArrows[1] = (int)(MS - this.NewArrows[2] - Mathf.Floor(newStickInc));
 						if (this.NewArrows[1] < 0)
 						{
 							this.NewArrows[2] = this.NewArrows[2] + this.NewArrows[1];
@@ -1165,7 +1165,7 @@ public class MenuScript : MonoBehaviour
 					}
 					else if (this.NewArrows[2] > 0)
 					{
-						this.NewArrows[2] = (int)(MS - this.NewArrows[1] - Mathf.Floor(newInc));
+						this.NewArrows[2] = (int)(MS - this.NewArrows[1] - Mathf.Floor(newStickInc));
 						if (this.NewArrows[2] < 0)
 						{
 							this.NewArrows[1] = this.NewArrows[1] + this.NewArrows[2];
@@ -1178,34 +1178,34 @@ public class MenuScript : MonoBehaviour
 			// The slider yields a float; flooring keeps NewArrows integral. The new value is
 			// written after the rebalancing above, so those checks still compare against the
 			// previous count.
-			this.NewArrows[0] = (int)Mathf.Floor(newInc);
+			this.NewArrows[0] = (int)Mathf.Floor(newStickInc);
 			GUILayout.FlexibleSpace();
-			int _val = 0;
+			int woodMax = 0;
 			// A wood arrow needs one Items[0] plus one of Items[1] or Items[4], so the slider
 			// maximum is the smaller of Items[0] and Items[1]+Items[4].
 			if (this.hud.Equip.Items[0] <= this.hud.Equip.Items[1] + this.hud.Equip.Items[4])
 			{
-				_val = this.hud.Equip.Items[0];
+				woodMax = this.hud.Equip.Items[0];
 			}
 			else
 			{
-				_val = this.hud.Equip.Items[1] + this.hud.Equip.Items[4];
+				woodMax = this.hud.Equip.Items[1] + this.hud.Equip.Items[4];
 			}
 
 			GUILayout.Label("Wood:  " + this.NewArrows[1].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
-			float _newInc = GUILayout.HorizontalSlider(this.NewArrows[1], 0, Mathf.Clamp(_val, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
-			if (Mathf.Floor(_newInc) != this.NewArrows[1])
+			float newWoodInc = GUILayout.HorizontalSlider(this.NewArrows[1], 0, Mathf.Clamp(woodMax, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+			if (Mathf.Floor(newWoodInc) != this.NewArrows[1])
 			{
-				if (!(Mathf.Floor(_newInc) + this.NewArrows[0] <= this.hud.Equip.Items[0]) && this.NewArrows[0] > 0)
+				if (!(Mathf.Floor(newWoodInc) + this.NewArrows[0] <= this.hud.Equip.Items[0]) && this.NewArrows[0] > 0)
 				{
-					this.NewArrows[0] = (int)(this.hud.Equip.Items[0] - Mathf.Floor(_newInc));
+					this.NewArrows[0] = (int)(this.hud.Equip.Items[0] - Mathf.Floor(newWoodInc));
 				}
 
-				if (!(Mathf.Floor(_newInc) + this.NewArrows[0] + this.NewArrows[2] <= MS))
+				if (!(Mathf.Floor(newWoodInc) + this.NewArrows[0] + this.NewArrows[2] <= MS))
 				{
 					if (this.NewArrows[0] > this.NewArrows[2])
 					{
-						this.NewArrows[0] = (int)(MS - this.NewArrows[2] - Mathf.Floor(_newInc));
+						this.NewArrows[0] = (int)(MS - this.NewArrows[2] - Mathf.Floor(newWoodInc));
 						if (this.NewArrows[0] < 0)
 						{
 							this.NewArrows[2] = this.NewArrows[2] + this.NewArrows[0];
@@ -1214,7 +1214,7 @@ public class MenuScript : MonoBehaviour
 					}
 					else if (this.NewArrows[2] > 0)
 					{
-						this.NewArrows[2] = (int)(MS - this.NewArrows[0] - Mathf.Floor(_newInc));
+						this.NewArrows[2] = (int)(MS - this.NewArrows[0] - Mathf.Floor(newWoodInc));
 						if (this.NewArrows[2] < 0)
 						{
 							this.NewArrows[0] = this.NewArrows[0] + this.NewArrows[2];
@@ -1224,30 +1224,30 @@ public class MenuScript : MonoBehaviour
 				}
 			}
 
-			this.NewArrows[1] = (int)Mathf.Floor(_newInc);
+			this.NewArrows[1] = (int)Mathf.Floor(newWoodInc);
 			GUILayout.FlexibleSpace();
 			GUILayout.Label("Metal:  " + this.NewArrows[2].ToString(), this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]);
-			int __val = 0;
+			int metalMax = 0;
 			// A metal arrow needs one Items[2] and one Items[3], so the slider maximum is the
 			// smaller of the two.
 			if (this.hud.Equip.Items[2] <= this.hud.Equip.Items[3])
 			{
-				__val = this.hud.Equip.Items[2];
+				metalMax = this.hud.Equip.Items[2];
 			}
 			else
 			{
-				__val = this.hud.Equip.Items[3];
+				metalMax = this.hud.Equip.Items[3];
 			}
 
-			float __newInc = GUILayout.HorizontalSlider(this.NewArrows[2], 0, Mathf.Clamp(__val, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
+			float newMetalInc = GUILayout.HorizontalSlider(this.NewArrows[2], 0, Mathf.Clamp(metalMax, 0, MS), this.hud.HUDskin.horizontalSlider, this.hud.HUDskin.horizontalSliderThumb, new GUILayoutOption[0]);
 			// Unlike the stick and wood sliders, the metal slider only rebalances when the quiver
 			// room MS would be exceeded; it never checks a shared resource, because metal arrows
 			// draw on Items[2] and Items[3], which no other arrow type uses.
-			if (Mathf.Floor(__newInc) != this.NewArrows[2] && !(Mathf.Floor(__newInc) + this.NewArrows[0] + this.NewArrows[1] <= MS))
+			if (Mathf.Floor(newMetalInc) != this.NewArrows[2] && !(Mathf.Floor(newMetalInc) + this.NewArrows[0] + this.NewArrows[1] <= MS))
 			{
 				if (this.NewArrows[0] > this.NewArrows[1])
 				{
-					this.NewArrows[0] = (int)(MS - this.NewArrows[1] - Mathf.Floor(__newInc));
+					this.NewArrows[0] = (int)(MS - this.NewArrows[1] - Mathf.Floor(newMetalInc));
 					if (this.NewArrows[0] < 0)
 					{
 						this.NewArrows[1] = this.NewArrows[1] + this.NewArrows[0];
@@ -1256,7 +1256,7 @@ public class MenuScript : MonoBehaviour
 				}
 				else if (this.NewArrows[1] > 0)
 				{
-					this.NewArrows[1] = (int)(MS - this.NewArrows[0] - Mathf.Floor(__newInc));
+					this.NewArrows[1] = (int)(MS - this.NewArrows[0] - Mathf.Floor(newMetalInc));
 					if (this.NewArrows[1] < 0)
 					{
 						this.NewArrows[0] = this.NewArrows[0] + this.NewArrows[1];
@@ -1265,7 +1265,7 @@ public class MenuScript : MonoBehaviour
 				}
 			}
 
-			this.NewArrows[2] = (int)Mathf.Floor(__newInc);
+			this.NewArrows[2] = (int)Mathf.Floor(newMetalInc);
 			GUILayout.FlexibleSpace();
 			GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 			if (GUILayout.Button("Menu", this.hud.HUDskin.customStyles[5], new GUILayoutOption[0]))

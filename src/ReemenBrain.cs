@@ -210,14 +210,14 @@ public class ReemenBrain : MonoBehaviour
         }
         Transform clone = UnityEngine.Object.Instantiate(Rag, transform.position, transform.rotation) as Transform;
         Component[] Parts = clone.GetComponentsInChildren(typeof(Transform));
-        Component[] ENParts = transform.GetComponentsInChildren(typeof(Transform));
+        Component[] ownParts = transform.GetComponentsInChildren(typeof(Transform));
         int n = 0;
         // Matches bones by index, so Rag must have the same Transform hierarchy order and count as
         // this creature; a shorter list here throws.
         for (n = 0; n < Parts.Length; n++)
         {
-            Parts[n].transform.position = ENParts[n].transform.position;
-            Parts[n].transform.localRotation = ENParts[n].transform.localRotation;
+            Parts[n].transform.position = ownParts[n].transform.position;
+            Parts[n].transform.localRotation = ownParts[n].transform.localRotation;
             foreach (Transform[] pair in hitArrows)
             {
                 if (pair[1].name == Parts[n].transform.name && pair[0])
@@ -252,12 +252,12 @@ public class ReemenBrain : MonoBehaviour
     /// </summary>
     private void avoiding()
     {
-        float n = 35f;
-        if (Running) n = 70f;
+        float speeder = 35f;
+        if (Running) speeder = 70f;
         if (avoidRight)
-            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles + new Vector3(0, Time.deltaTime * n, 0));
+            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles + new Vector3(0, Time.deltaTime * speeder, 0));
         else
-            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - new Vector3(0, Time.deltaTime * n, 0));
+            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - new Vector3(0, Time.deltaTime * speeder, 0));
     }
 
     /// <summary>
@@ -282,7 +282,7 @@ public class ReemenBrain : MonoBehaviour
                     rotAngle = transform.rotation.eulerAngles + new Vector3(0, UnityEngine.Random.Range(-180f, 180f), 0);
                 }
             }
-            float dec;
+            float noticeDist;
             if (Running)
             {
                 // Speeds up from lastSpeed to RunSpeed over half a second, since currentSpeedTme
@@ -291,7 +291,7 @@ public class ReemenBrain : MonoBehaviour
                 currentSpeedTme += Time.deltaTime * 2f;
                 // While running, the creature won't calm down until the player is over four times
                 // noticeDistance away.
-                dec = noticeDistance * 4;
+                noticeDist = noticeDistance * 4;
             }
             else if (!(Vector3.Distance(Player.position, transform.position) > noticeDistance))
             {
@@ -301,22 +301,22 @@ public class ReemenBrain : MonoBehaviour
                 animation.CrossFade(runAnim, 0.7f);
                 currentSpeedTme = 0;
                 currentSpeed = Mathf.Lerp(lastSpeed, RunSpeed, currentSpeedTme);
-                dec = noticeDistance * 4;
+                noticeDist = noticeDistance * 4;
                 toxScript = ((UnityEngine.Object.Instantiate(toxin, transform.position, Quaternion.identity) as Transform).GetComponent(typeof(ReemenToxin))) as ReemenToxin;
                 toxScript.Player = Player;
             }
             else
             {
-                dec = noticeDistance;
+                noticeDist = noticeDistance;
                 // Eases back toward WalkSpeed after running or standing, taking one second.
                 currentSpeed = Mathf.Lerp(lastSpeed, WalkSpeed, currentSpeedTme);
                 currentSpeedTme += Time.deltaTime;
             }
             walking();
             walkingTme -= Time.deltaTime;
-            // Ends the current phase only once its timer is up and the player is beyond dec; a run
-            // drops to a walk, a walk drops to standing.
-            if (!(walkingTme > 0) && !(Vector3.Distance(Player.position, transform.position) < dec))
+            // Ends the current phase only once its timer is up and the player is beyond
+            // noticeDist; a run drops to a walk, a walk drops to standing.
+            if (!(walkingTme > 0) && !(Vector3.Distance(Player.position, transform.position) < noticeDist))
             {
                 if (Running)
                 {
