@@ -20,7 +20,7 @@ public class Arrow : MonoBehaviour
     {
         damage = 1f;
         Speed = 40;
-        mask = 33793;
+        mask = 1 | 1 << 10 | 1 << 15;
     }
 
     /// <summary>

@@ -125,7 +125,7 @@ public class EupBrain : MonoBehaviour
         this.rayHeight = 1.6f;
         this.hitArrows = new UnityScript.Lang.Array();
         this.DefaultMultiHitPerc = 0.5f;
-        this.layerMask = 0x3801;
+        this.layerMask = 1 | 1 << 11 | 1 << 12 | 1 << 13;
         this.walkAnim = "Walking";
         this.standAnim = "Standing";
         this.runAnim = "Running";

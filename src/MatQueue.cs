@@ -10,7 +10,7 @@ public class MatQueue : MonoBehaviour
 {
     public virtual void Start()
     {
-        this.renderer.material.renderQueue = 0xaf0;
+        this.renderer.material.renderQueue = 2800;
     }
     
     public virtual void Main()

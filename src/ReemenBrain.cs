@@ -109,7 +109,7 @@ public class ReemenBrain : MonoBehaviour
         rayHeight = 1.6f;
         hitArrows = new UnityScript.Lang.Array();
         DefaultMultiHitPerc = 0.5f;
-        layerMask = 14337;
+        layerMask = 1 | 1 << 11 | 1 << 12 | 1 << 13;
         walkAnim = "Walking";
         standAnim = "Standing";
         runAnim = "Running";
