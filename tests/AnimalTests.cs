@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 19 to 21: the Eup, Gooba and Reemen brains.</summary>
+/// <summary>The Eup, Gooba and Reemen brains.</summary>
 public class AnimalTests
 {
     static Transform Part(Transform animal, string name) =>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 15 to 18: the bow, the ammo choice, arrow flight and hits, and the arrow limit.</summary>
+/// <summary>The bow, the ammo choice, arrow flight and hits, and the arrow limit.</summary>
 public class BowTests
 {
     public class Target : MonoBehaviour

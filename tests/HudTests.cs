@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7 to 14: interaction, containers, pickups, messages, the info pane, hunger,
+/// <summary>Interaction, containers, pickups, messages, the info pane, hunger,
 /// poison, eating, the antidote and the toxin cloud.</summary>
 public class HudTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 6: settings, intro, level loading, spawn points and the level exit.</summary>
+/// <summary>Settings, intro, level loading, spawn points and the level exit.</summary>
 public class LevelTests
 {
     static string Config(Game g) => Path.Combine(g.Dir, "Config.ini");

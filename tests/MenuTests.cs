@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 22 to 24: the pause menu, the inventory and the options.</summary>
+/// <summary>The pause menu, the inventory and the options.</summary>
 public class MenuTests
 {
     static Game InMenu()

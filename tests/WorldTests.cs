@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 25 to 31: ambient music, VolSet, the spawner, random animation, the projector,
+/// <summary>Ambient music, VolSet, the spawner, random animation, the projector,
 /// the render queue and the editor icon.</summary>
 public class WorldTests
 {
