@@ -94,19 +94,19 @@ public class GameOptions : MonoBehaviour {
 	 */
 	public void WriteConfig(string fileName) {
 		// One value per line. The order here must match the read order in ReadConfig.
-		StreamWriter sr = new StreamWriter(Application.dataPath + System.IO.Path.DirectorySeparatorChar + fileName);
-		if (sr!=null) { // If successfully opened, write text
-			sr.WriteLine(Version);
-			sr.WriteLine(Res[cRes].width);
-			sr.WriteLine(Res[cRes].height);
-			sr.WriteLine(Vol);
-			sr.WriteLine(SFXvol);
-			sr.WriteLine(AA);
-			sr.WriteLine(MouseSensitivity);
+		StreamWriter sw = new StreamWriter(Application.dataPath + System.IO.Path.DirectorySeparatorChar + fileName);
+		if (sw!=null) { // If successfully opened, write text
+			sw.WriteLine(Version);
+			sw.WriteLine(Res[cRes].width);
+			sw.WriteLine(Res[cRes].height);
+			sw.WriteLine(Vol);
+			sw.WriteLine(SFXvol);
+			sw.WriteLine(AA);
+			sw.WriteLine(MouseSensitivity);
 			foreach (int i in PlayerKeys) {
-					sr.WriteLine(i);
+					sw.WriteLine(i);
 			}
-			sr.Close();
+			sw.Close();
 		}
 	}
 	
